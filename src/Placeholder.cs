@@ -1,0 +1,9 @@
+namespace DM2WebLib
+{
+    /// <summary>
+    /// Internal and empty; it declares no members.
+    /// </summary>
+    internal class Placeholder
+    {
+    }
+}
