@@ -571,7 +571,7 @@ namespace DM2WebLib
     }
 
     // ReSharper disable once InconsistentNaming
-    public struct Constants
+    public partial struct Constants
     {
         public const string SESSION_TIME_OUT = "SESSION_TIME_OUT";
         public const string QSDK_PERSIST_SESSION_TIME_OUT = "QSDK_PERSIST_SESSION_TIME_OUT";

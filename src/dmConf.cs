@@ -484,7 +484,7 @@ namespace DM2WebLib
         /// <returns></returns>
         public static string GetAdditionalSetting(string settingName, 
             string defaultValue = "", 
-            string section = Constants.WEBSEARCH_CAT)
+            string section = CgConstants.WEBSEARCH_CAT)
         {
             // The cache key combines section and setting name through the mask, so the same name
             // in two sections does not collide.
@@ -1179,7 +1179,7 @@ namespace DM2WebLib
 
         public static String getApplicationName()
         {
-            return Constants.APPLICATION_NAME;
+            return DM2Constants.APPLICATION_NAME;
         }
 
         public static String getWebDBModuleName()
@@ -2616,16 +2616,15 @@ namespace DM2WebLib
 
         public static bool IsFSiFindEnabled()
         {
-            // The default is true, and the registry branch below can only set true. Once the cache
-            // misses, the result is always true.
+            // The default is true; a registry value other than "true" turns it off.
             bool iFindForFSEnabled = true;
             object o = CacheImpl.Get(Constants.FS_IFIND_ENABLED_KEY, CacheImpl.CacheEntity.DMSetting);
             if (o == null || !bool.TryParse(o.ToString(), out iFindForFSEnabled))
             {
                 string value = readRegistry(null, Constants.WEBSEARCH_CAT, Constants.FS_IFIND_ENABLED_KEY);
-                if (!string.IsNullOrWhiteSpace(value) && bool.TrueString.Equals(value, StringComparison.InvariantCultureIgnoreCase))
+                if (!string.IsNullOrWhiteSpace(value))
                 {
-                    iFindForFSEnabled = true;
+                    iFindForFSEnabled = bool.TrueString.Equals(value, StringComparison.InvariantCultureIgnoreCase);
                 }
                 CacheImpl.Add(Constants.FS_IFIND_ENABLED_KEY, iFindForFSEnabled, CacheImpl.CacheEntity.DMSetting);
             }
@@ -2658,7 +2657,7 @@ namespace DM2WebLib
 
         public static bool IsRemoteDM2Enabled()
         {
-            return GetWebSearchServerRegistrySettingAsBoolean(DM2WebLib.CustomGen.Constants.IS_REMOTE_DM2_ENABLED_KEY, true);
+            return GetWebSearchServerRegistrySettingAsBoolean(CacheConsts.ENABLE_REMOTE_DM2_SUPPORT, true);
         }
 
         public static int GetCIContentPreviewTimeoutInMs()
@@ -4054,7 +4053,7 @@ namespace DM2WebLib
 
         public static Boolean isAllowDirectHttpResponseStreaming()
         {
-            return GetWebSearchServerRegistrySettingAsBoolean(Constants.ALLOW_DIRECT_HTTP_RESPONSE_STREAM, Constants.ALLOW_DIRECT_HTTP_RESPONSE_STREAM_DEFAULT_VALUE);
+            return GetWebSearchServerRegistrySettingAsBoolean(Constants.AllowDirectHttpResponseStreaming, Constants.ALLOW_DIRECT_HTTP_RESPONSE_STREAM_DEFAULT_VALUE);
         }
 
 

@@ -108,7 +108,7 @@ namespace DM2WebLib.Query_XML_Classes
         }
 
         #region Query Builders
-        protected override bool CreateQueryBuilder(out DM2WebLib.Query_XML_Classes.IXMLBuilder xmlbuilder)
+        protected override bool CreateQueryBuilder(out DM2WebLib.IXMLBuilder xmlbuilder)
         {
             xmlbuilder = new FilesAdvancedXMLBuilder();
             if (xmlbuilder != null)

@@ -47,12 +47,12 @@ namespace DM2WebLib.Query_XML_Classes
                 xmlw.WriteAttributeString("folderPath", "");
             }
 
-            // The file-name operator is always written as Or, whatever FileNameIntraOperator
+            // The file-name operator is always written as containsAny (OR), whatever FileNameIntraOperator
             // holds. When the list exists but is empty, FileName yields "".
             if (fa.FileNames != null)
             {
                 xmlw.WriteAttributeString("fileName", fa.FileName);
-                xmlw.WriteAttributeString("fileNameIntraOper", ((Int32)IntraFieldRelationOperator.Or).ToString());
+                xmlw.WriteAttributeString("fileNameIntraOper", ((Int32)IntraFieldRelationOperator.containsAny).ToString());
             }
             else
             {

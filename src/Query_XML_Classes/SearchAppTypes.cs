@@ -142,7 +142,7 @@ namespace DM2WebLib.Query_XML_Classes
             set { _sharePointBackedup = value; }
         }
         #region Query Builders
-        protected override bool CreateQueryBuilder(out DM2WebLib.Query_XML_Classes.IXMLBuilder xmlbuilder)
+        protected override bool CreateQueryBuilder(out DM2WebLib.IXMLBuilder xmlbuilder)
         {
             xmlbuilder = new SearchAppTypesXMLBuilder();
             if (xmlbuilder != null)

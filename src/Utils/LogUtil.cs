@@ -12,6 +12,16 @@ namespace DM2WebLib.Utils
     /// </summary>
     public class LogUtil
     {
+        /// <summary>
+        /// Levels for DebugLvl: a line is written when its level is at most the logger's level.
+        /// </summary>
+        public static class LogLvl
+        {
+            public const int Error = 1;
+            public const int Info = 2;
+            public const int Verbose = 5;
+        }
+
         private static Dictionary<string, EvDebugDM2Wrapper> loggers = new Dictionary<string, EvDebugDM2Wrapper>();
         private static readonly ReaderWriterLockSlim lockObj = new ReaderWriterLockSlim();
         private static string defaultApplicationName = string.Empty;
@@ -107,6 +117,14 @@ namespace DM2WebLib.Utils
         public static EvDebugDM2Wrapper getLogger()
         {
             return getLogger(null);
+        }
+
+        /// <summary>
+        /// The default logger as the caller's wrapper type.
+        /// </summary>
+        public static T getLogger<T>() where T : EvDebugDM2Wrapper
+        {
+            return (T)getLogger();
         }
 
         public static EvDebugDM2Wrapper getCurrentProcessLogger()

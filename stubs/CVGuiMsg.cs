@@ -1,0 +1,7 @@
+// Stand-in for the CVGuiMsg message assembly: the generic response a request handler fills.
+namespace CVGuiMsg
+{
+    public class GenericResp
+    {
+    }
+}
