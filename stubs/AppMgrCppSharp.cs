@@ -1,7 +1,8 @@
 // Stand-in for the AppMgrCppSharp native bridge (QSDKApiCppSharp, CVFocusCppSharp, CVClientCppSharp):
 // a file-backed instance registry, a reversible password cipher of its own, and session tokens.
 // Registry layout: <root>/<instance>/<section> is a text file of Name=Value lines; a section with
-// '\' in its name is a sub-folder path. The root comes from the environment variable DM2_REGISTRY_ROOT.
+// '\' in its name is a sub-folder path, and the instance's own values (empty section) are in
+// <root>/<instance>/.instance. The root comes from the environment variable DM2_REGISTRY_ROOT.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -31,7 +32,7 @@ namespace AppMgrCppSharp
         public static string ReadValue(string instance, string section, string key)
         {
             string file = Path.Combine(RegistryRoot, instance ?? string.Empty,
-                (section ?? string.Empty).Replace('\\', Path.DirectorySeparatorChar));
+                string.IsNullOrEmpty(section) ? ".instance" : section.Replace('\\', Path.DirectorySeparatorChar));
             if (string.IsNullOrEmpty(key) || !File.Exists(file))
                 return null;
             foreach (string line in File.ReadAllLines(file))
