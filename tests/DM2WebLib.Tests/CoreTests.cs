@@ -40,6 +40,9 @@ namespace DM2WebLib.Tests
             Assert.False(dmConf.GetWebSearchServerRegistrySettingAsBoolean("sC1Text", true));
             Assert.True(dmConf.GetWebSearchServerRegistrySettingAsBoolean("bC1Missing", true));
             Assert.True(dmConf.isFederation());
+            Set("ExportOnePassMerge", "false");
+            Assert.False(ExportConstants.OnePassMerge);
+            Assert.True(ExportConstants.SyncMultiNodeMerge);
             Assert.Equal("yes", RegistryUtils.readRegistry(TestEnvironment.Instance, "Installed", "sC1Installed"));
             Assert.Null(RegistryUtils.readRegistry(TestEnvironment.Instance, "Installed", "sC1Nothing"));
         }
@@ -240,6 +243,8 @@ namespace DM2WebLib.Tests
                 logger.Error("CoreTests::Err", "error {0}", "line-C");
                 logger.logException("CoreTests::Ex", new InvalidOperationException("boom-D"));
                 logger.DebugLvl("CoreTests::Xml", 5, (object)new XmlSample { Name = "sample-E" });
+                LogUtil.LogXMLObject("CoreTests::Obj", "object", new XmlSample { Name = "sample-F" });
+                LogUtil.LogTimeTaken("CoreTests::Time", DateTime.Now.AddSeconds(-2), DateTime.Now, "timed-G");
             }
             finally
             {
@@ -254,6 +259,9 @@ namespace DM2WebLib.Tests
             Assert.Contains("error line-C", log);
             Assert.Contains("boom-D", log);
             Assert.Contains("<Name>sample-E</Name>", log);
+            string defaultLog = TestEnvironment.ReadLog(LogUtil.getLogger().Logger.GetLogFileName());
+            Assert.Contains("object: <XmlSample", defaultLog);
+            Assert.Matches("timed-G. Total time taken:\\[2\\d{3}", defaultLog);
             Assert.True(logger.IsVerbose);
             Assert.False(logger.IsLOG_WCF_DIAGNOSTIC);
             Assert.Same(LogUtil.getLogger(), EvDebugHelper.getLogger());
