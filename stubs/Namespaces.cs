@@ -8,4 +8,3 @@ namespace DM2AppMgrCpp { internal static class NamespaceMarker { } }
 namespace DM2Base { internal static class NamespaceMarker { } }
 namespace DM2Logger { internal static class NamespaceMarker { } }
 namespace DnAConf { internal static class NamespaceMarker { } }
-namespace SevenZip { internal static class NamespaceMarker { } }
