@@ -218,31 +218,20 @@ namespace DM2WebLib.NFSObjectStore
         public override int Read(byte[] buffer, int offset, int count)
         {
             ulong countToRead = (ulong)count;
-            ulong offsetToRead = (ulong)offset;
-
-            // position move ask
-            // flow when reading sequential zip entries -  call Read(, 0,1048576)
-            // next call we see Read(, 69397436, 1048576)
-            // ideally next read should be called at 69397436+1048576, but 69397436 is seen
-            // so we keep jumping and adding(asking for current postion) and 
-            // asking for entries that we have already read
-            // So - if offset is 0 then we start operation from current position        
-            if (offset == 0 && _position != 0)
-            {
-                offsetToRead = _position;
-            }
+            // The stream is forward-only: every read continues at the current position, and offset
+            // is where in buffer the bytes go.
+            ulong offsetToRead = _position;
 
             try
             {
                 // The native call updates countToRead to the number of bytes actually read.
-                iRet = NFSNativeMethods.ObjectStoreCIntf_read(container, storeIndex, fileHandle, buffer, offsetToRead, ref countToRead);
+                iRet = NFSNativeMethods.ObjectStoreCIntf_read(container, storeIndex, fileHandle, ref buffer[offset], offsetToRead, ref countToRead);
             }
             catch (Exception e)
             {
                 logger.logException(nameof(CVNFSFileStream) + ":" + "ReadInternal", e);
-                // Returns -1 on failure, outside the usual Stream contract, so callers must check
-                // for it.
-                return -1;
+                // Logged and rethrown: a Stream's Read returns only a count, never -1.
+                throw;
             }
 
             // Zero bytes or a non-zero code is logged as end of file; the position only advances
@@ -259,12 +248,12 @@ namespace DM2WebLib.NFSObjectStore
                     fileName, offsetToRead, count, countToRead);
             }
             // Zero bytes before the position reaches Length counts as a failure, e.g. stopping at
-            // 4000 of a 5000-byte file returns -1; at exactly Length it returns 0.
+            // 4000 of a 5000-byte file throws an IOException; at exactly Length it returns 0.
             if (countToRead == 0 && (long)_position != fileSizeInBytes)
             {
                 logger.DebugLvl(nameof(CVNFSFileStream) + ":" + "ReadInternal", 1, "Read request failed to read till EOF for '{0}': offset:{1}, countToRead:{2}, countRead:{3}, fileSizeInbytes:{4}, streamPosition{5}",
                     fileName, offsetToRead, count, countToRead, fileSizeInBytes, _position);
-                return -1;
+                throw new IOException(string.Format("Failed to read '{0}' to its end: stopped at {1} of {2} bytes.", fileName, _position, fileSizeInBytes));
             }
             return (int)countToRead;
         }

@@ -66,10 +66,10 @@ namespace DM2WebLib.NFSObjectStore
 
         /// <summary>
         /// len is in and out: the caller passes the buffer size and gets back the number of bytes
-        /// read.
+        /// read. data is the first byte to fill, so a read can land at an offset in the buffer.
         /// </summary>
         [DllImport("CVObjectStore.dll", SetLastError = true)]
-        internal static extern int ObjectStoreCIntf_read(IntPtr container, int storeIndex, IntPtr fileHandle, byte[] data, UInt64 offset, ref UInt64 len);
+        internal static extern int ObjectStoreCIntf_read(IntPtr container, int storeIndex, IntPtr fileHandle, ref byte data, UInt64 offset, ref UInt64 len);
 
         [DllImport("CVObjectStore.dll", SetLastError = true)]
         internal static extern int ObjectStoreCIntf_close(IntPtr container, int storeIndex, IntPtr fileHandle);

@@ -78,7 +78,9 @@ namespace DM2WebLib.Security.utils
                 }
 
                 LogUtil.getLogger().DebugLvl(methodName, 5, "The Domino install path from registry...:[{0}]", lotusInstallPath);
-                string envPath = Environment.GetEnvironmentVariable("Path");
+                // PATH is read under the name it is written back under (Linux names are case-sensitive)
+                // and joined with the platform's separator (';' on Windows, ':' on Linux).
+                string envPath = Environment.GetEnvironmentVariable("PATH");
                 // When PATH is empty or unset it is written back as is and the install directory
                 // is not added.
                 if (!String.IsNullOrEmpty(envPath))
@@ -87,7 +89,7 @@ namespace DM2WebLib.Security.utils
                     // again.
                     if (!(envPath.Contains(lotusInstallPath)))
                     {
-                        envPath = lotusInstallPath + ";" + envPath;
+                        envPath = lotusInstallPath + System.IO.Path.PathSeparator + envPath;
                     }
                 }
 
