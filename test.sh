@@ -3,7 +3,12 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 
-PACKAGES=(7zip libgdiplus)
+PACKAGES=(
+    7zip
+    libgdiplus
+    gcc
+    libc6-dev
+)
 missing=()
 for p in "${PACKAGES[@]}"; do
     dpkg -s "$p" >/dev/null 2>&1 || missing+=("$p")
