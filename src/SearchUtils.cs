@@ -230,12 +230,12 @@ namespace DM2WebLib
         }
 
         /// <summary>
-        /// Any name not in the map falls back to the mapped value for Size, "sizeKB", so an unknown
-        /// sort name is never returned as given. A null argument makes the Hashtable lookup throw.
+        /// Any name not in the map, null included, falls back to the mapped value for Size,
+        /// "sizeKB", so an unknown sort name is never returned as given.
         /// </summary>
         public static string getNewSortName(string oldSortName)
         {
-            if (SortNameMap.ContainsKey(oldSortName))
+            if (oldSortName != null && SortNameMap.ContainsKey(oldSortName))
             {
                 return SortNameMap[oldSortName].ToString();
             }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
-using AppMsg;
 using DM2ContentIndexingMsg;
 using DM2WebLib.Utils;
 

@@ -120,7 +120,7 @@ namespace DM2WebLib.Utils
                     }
                 }
 
-                LogUtil.getLogger().DebugLvl(nameof(EmailBrowseConverter)+":"+nameof(FetchMbxDetailsFromPath), 4, string.Format("path:{0}, mbxGUID:{1}, mbxFolder:{2}", path, mbxGUID, mbxFolder));
+                LogUtil.getLogger().DebugLvl(nameof(ExchangeUtil)+":"+nameof(FetchMbxDetailsFromPath), 4, string.Format("path:{0}, mbxGUID:{1}, mbxFolder:{2}", path, mbxGUID, mbxFolder));
             }
             return true;
         }
