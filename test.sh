@@ -8,6 +8,10 @@ PACKAGES=(
     libgdiplus
     gcc
     libc6-dev
+    samba-ad-dc
+    ldb-tools
+    slapd
+    libldap-2.5-0
 )
 missing=()
 for p in "${PACKAGES[@]}"; do
@@ -15,6 +19,8 @@ for p in "${PACKAGES[@]}"; do
 done
 if [ ${#missing[@]} -gt 0 ]; then
     apt-get update -qq
+    # The directory tests run slapd on a config of their own: the package sets none up.
+    echo "slapd slapd/no_configuration boolean true" | debconf-set-selections
     DEBIAN_FRONTEND=noninteractive apt-get install -y -qq "${missing[@]}"
 fi
 

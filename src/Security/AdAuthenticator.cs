@@ -586,7 +586,7 @@ namespace DM2WebLib.Security
             }
             // True if any of the object's classes matches the user class, ignoring case. An object
             // with no classes gives false.
-            string[] objClassvalues = _adAuthenticator.GetObjectClass(userSamName);
+            List<string> objClassvalues = _adAuthenticator.GetObjectClass(userSamName);
             foreach (string sclassName in objClassvalues)
             {
                 if (sclassName.Equals(AdAuthenticatorConsts.USERCLASS, StringComparison.CurrentCultureIgnoreCase) == true)
@@ -605,7 +605,7 @@ namespace DM2WebLib.Security
                 debug.DebugLvl(strMethodName, 1, "Active Directory Server is not specified, Please set the server name");
                 throw new ApplicationException("Active Directory Server is not specified, Please set the server name");
             }
-            string[] objClassvalues = _adAuthenticator.GetObjectClass(groupSamName);
+            List<string> objClassvalues = _adAuthenticator.GetObjectClass(groupSamName);
             foreach (string sclassName in objClassvalues)
             {
                 if (sclassName.Equals(AdAuthenticatorConsts.GROUPCLASS, StringComparison.CurrentCultureIgnoreCase) == true)

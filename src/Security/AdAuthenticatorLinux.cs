@@ -714,7 +714,7 @@ namespace DM2WebLib.Security
             {
                 _dynamicLDAPConnection = new LdapConnection();
                 debug.DebugLvl(functionName, 5, "Trying to connct with server {0} :{1}", _serverName, loginUser);
-                _dynamicLDAPConnection.Connect(_serverName, 389);
+                _dynamicLDAPConnection.Connect(string.IsNullOrEmpty(_serverPath) ? _serverName : _serverPath, 389);
                 _dynamicLDAPConnection.Bind(loginUser, loginPwd);
 
                 LdapSearchConstraints cons = _dynamicLDAPConnection.SearchConstraints;
@@ -914,9 +914,10 @@ namespace DM2WebLib.Security
         {
            
             bool _isJumpCloud = false;
-            _serviceType = serviceType;
+            // 0 is the callers' default and means Active Directory, as on Windows.
+            _serviceType = serviceType == 0 ? ACTIVEDIRECTORY : serviceType;
 
-            switch (serviceType)
+            switch (_serviceType)
             {
                 case DYNAMIC_LDAP:
                 case ACTIVEDIRECTORY:
@@ -1416,7 +1417,7 @@ namespace DM2WebLib.Security
             string functionName = "ADAuthenticator:GetPrimaryGroupDN";
             strPrimaryGroupDN = "";
 
-            debug.DebugLvl(functionName, 5, @"Searching for group Object Sid [{1}]. Referral chasing is off", strPrimaryGroupSID);
+            debug.DebugLvl(functionName, 5, @"Searching for group Object Sid [{0}]. Referral chasing is off", strPrimaryGroupSID);
 
             string groupFilter = String.Format("({0}={1})", OBJECTSID, strPrimaryGroupSID);
             debug.DebugLvl(functionName, 2, "Firing the LDAP query [{0}]", groupFilter);
@@ -1734,11 +1735,11 @@ namespace DM2WebLib.Security
                                     }
                                     if (CustomizeAttribute(OBJECTSID) == attr.Name)
                                     {
-                                        strObjectSid = attr.StringValue;
+                                        new UMDataConversionWrapper().ManagedConvertSIDToStringSID(attr.ByteValue, ref strObjectSid);
                                     }
                                     if (CustomizeAttribute(SIDHISTORY) == attr.Name)
                                     {
-                                        strSidHistory = attr.StringValue;
+                                        new UMDataConversionWrapper().ManagedConvertSIDToStringSID(attr.ByteValue, ref strSidHistory);
                                     }
                                     if (CustomizeAttribute(OBJECTGUID) == attr.Name)
                                     {
@@ -1951,11 +1952,11 @@ namespace DM2WebLib.Security
                                     }
                                     if (CustomizeAttribute(OBJECTSID) == attr.Name)
                                     {
-                                        strObjectSid = attr.StringValue;
+                                        new UMDataConversionWrapper().ManagedConvertSIDToStringSID(attr.ByteValue, ref strObjectSid);
                                     }
                                     if (CustomizeAttribute(SIDHISTORY) == attr.Name)
                                     {
-                                        strSidHistory = attr.StringValue;
+                                        new UMDataConversionWrapper().ManagedConvertSIDToStringSID(attr.ByteValue, ref strSidHistory);
                                     }
                                     if (CustomizeAttribute(OBJECTGUID) == attr.Name)
                                     {
@@ -1971,7 +1972,13 @@ namespace DM2WebLib.Security
                                     }
                                     if (CustomizeAttribute(PROXYADDRESSES) == attr.Name)
                                     {
-                                        strProxyAddresses = attr.StringValue;
+                                        foreach (string strProxies in attr.StringValueArray)
+                                        {
+                                            if (strProxies.StartsWith(string.Format("{0}:", SMTP), StringComparison.InvariantCultureIgnoreCase))
+                                            {
+                                                strProxyAddresses += strProxies + ";";
+                                            }
+                                        }
                                     }
                                 }
                                 objectInfo.Add(CN, strCN);
@@ -2212,7 +2219,7 @@ namespace DM2WebLib.Security
             List<DirectoryServiceInfo> allServices = new List<DirectoryServiceInfo>();
 
             if (string.IsNullOrEmpty(filter))
-                GetDefaultUserFilter();
+                filter = GetDefaultServiceFilter(filter);
 
             var attributeList = new List<string>();
             attributeList.Add(CN.ToLower());
@@ -2291,7 +2298,7 @@ namespace DM2WebLib.Security
             List<DirectoryServerInfo> allServers = new List<DirectoryServerInfo>();
 
             if (string.IsNullOrEmpty(filter))
-                GetDefaultUserFilter();
+                filter = GetDefaultServerFilter();
             var attributeList = new List<string>();
             attributeList.Add(CN.ToLower());
             attributeList.Add(DNS_HOST_NAME.ToLower());
@@ -2735,7 +2742,7 @@ namespace DM2WebLib.Security
             ref DataTable groupsTable, int serviceType,bool isGroup = false)
         {
             string[] attributeList = new string[]{CustomizeAttribute(OBJECTCLASS),
-                    CustomizeAttribute(CN)};
+                    CustomizeAttribute(CN), CustomizeAttribute(OBJECTSID), CustomizeAttribute(OBJECTGUID)};
             string strGroupCN = "";
             string strGroupDN = "";
             string objectClass = "";
@@ -2810,8 +2817,15 @@ namespace DM2WebLib.Security
                     debug.DebugLvl(functionName, 2, "Group retrieved {0}", primaryGroupCommonName);
                     if (!totalGroupInformationTable.Contains(primaryGroupCommonName))
                     {
-                        groupsTable.Rows.Add(primaryGroupDN, primaryGroupCommonName, primaryGroupCommonName, primaryGroupCommonName, "", "", "", "group");
-                        totalGroupInformationTable.Add(primaryGroupDN);
+                        string primaryGroupSID = "";
+                        string primaryGroupGUID = "";
+                        cumulatingResults = SearchLDAPUnix(primaryGroupDN, basicObjClassQuery, LdapConnection.SCOPE_BASE, attributeList);
+                        if (cumulatingResults != null && cumulatingResults.hasMore())
+                        {
+                            ReadObjectSidAndGuid(cumulatingResults.next(), ref primaryGroupSID, ref primaryGroupGUID);
+                        }
+                        groupsTable.Rows.Add(primaryGroupDN, primaryGroupCommonName, primaryGroupCommonName, primaryGroupCommonName, primaryGroupSID, "", primaryGroupGUID, "group");
+                        totalGroupInformationTable.Add(primaryGroupCommonName);
                     }
                 }
             }
@@ -2858,6 +2872,9 @@ namespace DM2WebLib.Security
                             continue;
                         }
                         strGroupDN = nextEntry.DN;
+                        string strGroupSID = "";
+                        string strGroupGUID = "";
+                        ReadObjectSidAndGuid(nextEntry, ref strGroupSID, ref strGroupGUID);
                         indVreplyGenerationSet.Add(strGroupDN);
                         IEnumerator aSetGroups = nextEntry.getAttributeSet().GetEnumerator();
                         while (aSetGroups.MoveNext())
@@ -2880,7 +2897,7 @@ namespace DM2WebLib.Security
                         debug.DebugLvl(functionName, 2, "Group retrieved {0}", strGroupCN);
                         if (!totalGroupInformationTable.Contains(strGroupCN))
                         {
-                            groupsTable.Rows.Add(strGroupDN, strGroupCN, strGroupCN, strGroupCN, "", "", "", objectClass);
+                            groupsTable.Rows.Add(strGroupDN, strGroupCN, strGroupCN, strGroupCN, strGroupSID, "", strGroupGUID, objectClass);
                             totalGroupInformationTable.Add(strGroupCN);
                             if (_serviceType != ACTIVEDIRECTORY)
                             {
@@ -2956,6 +2973,9 @@ namespace DM2WebLib.Security
                                     continue;
                                 }
                                 strGroupDN = nextEntry.DN;
+                                string strGroupSID = "";
+                                string strGroupGUID = "";
+                                ReadObjectSidAndGuid(nextEntry, ref strGroupSID, ref strGroupGUID);
                                 IEnumerator aSetGroups = nextEntry.getAttributeSet().GetEnumerator();
                                 while (aSetGroups.MoveNext())
                                 {
@@ -2976,7 +2996,7 @@ namespace DM2WebLib.Security
                                     generationGotSufficientlyEnhancedInSize = true;
                                     indVreplyGenerationSet.Add(strGroupDN);
                                     debug.DebugLvl(functionName, 2, "Group retrieved {0}", strGroupCN);
-                                    groupsTable.Rows.Add(strGroupDN, strGroupCN, strGroupCN, strGroupCN, "", "", "", objectClass);
+                                    groupsTable.Rows.Add(strGroupDN, strGroupCN, strGroupCN, strGroupCN, strGroupSID, "", strGroupGUID, objectClass);
                                     totalGroupInformationTable.Add(strGroupCN);
                                 }
                             }
@@ -3010,6 +3030,23 @@ namespace DM2WebLib.Security
                         groupsTable.Rows.Add(unixGroupInfo.Key, unixGroupInfo.Value, unixGroupInfo.Value, unixGroupInfo.Value, "", "", "", POSIXGROUP);
                         totalGroupInformationTable.Add(unixGroupInfo.Value);
                     }
+                }
+            }
+        }
+
+        private void ReadObjectSidAndGuid(LdapEntry entry, ref string strSID, ref string strGUID)
+        {
+            IEnumerator attributes = entry.getAttributeSet().GetEnumerator();
+            while (attributes.MoveNext())
+            {
+                LdapAttribute attribute = (LdapAttribute)attributes.Current;
+                if (CustomizeAttribute(OBJECTSID) == attribute.Name)
+                {
+                    new UMDataConversionWrapper().ManagedConvertSIDToStringSID(attribute.ByteValue, ref strSID);
+                }
+                if (CustomizeAttribute(OBJECTGUID) == attribute.Name)
+                {
+                    strGUID = new Guid(attribute.ByteValue).ToString();
                 }
             }
         }
@@ -3065,7 +3102,7 @@ namespace DM2WebLib.Security
                         GetGroupsForUserForDynamicLDAP(null, userDN, ref totalGroupInformationTable,
                             ref currentOutput, _serviceType , false);
                         sw.Stop();
-                        debug.DebugLvl(functionName, 1, "LDAP time taken to get user group for user[0] : [1]", userDN, sw.ElapsedMilliseconds);
+                        debug.DebugLvl(functionName, 1, "LDAP time taken to get user group for user[{0}] : [{1}]", userDN, sw.ElapsedMilliseconds);
                     }
                     lockObj.EnterWriteLock();
                     debug.DebugLvl(functionName, 3, "Getting cache object");
@@ -4314,7 +4351,7 @@ namespace DM2WebLib.Security
                 return inputString;
             }
             StringBuilder subject = new StringBuilder(inputString);
-            return subject.Replace("\\", "\\5c").Replace("*", "\\2a").Replace("(", "\\28").Replace(")", "\\29").Replace("NUL", "\\00").Replace("/", "\\2f").ToString();
+            return subject.Replace("\\", "\\5c").Replace("*", "\\2a").Replace("(", "\\28").Replace(")", "\\29").Replace("\0", "\\00").Replace("/", "\\2f").ToString();
 
         }
 
@@ -4567,7 +4604,7 @@ namespace DM2WebLib.Security
                         catch (LdapException e)
                         {
                             if (results.Count <= 1)
-                                debug.DebugLvl(functionName, 2, "No entries returned for filter [{0}] , base DN [{1}], with exception [{3}]",filter , BaseDN,e.LdapErrorMessage);
+                                debug.DebugLvl(functionName, 2, "No entries returned for filter [{0}] , base DN [{1}], with exception [{2}]",filter , BaseDN,e.LdapErrorMessage);
                             continue;
                         }
                         if (results != null)
@@ -4579,29 +4616,33 @@ namespace DM2WebLib.Security
                                 LdapAttribute groupAttribute = (LdapAttribute)aSetGroups.Current;
                                 if (CustomizeAttribute(adProperty) == groupAttribute.Name)
                                 {
-                                    resultString = groupAttribute.StringValue;
+                                    // Every value of a multi-valued attribute is checked, not only the first.
+                                    foreach (string value in groupAttribute.StringValueArray)
+                                    {
+                                        resultString = value;
 
-                                    if (string.IsNullOrEmpty(resultString))
-                                    {
-                                        break;
-                                    }
+                                        if (string.IsNullOrEmpty(resultString))
+                                        {
+                                            continue;
+                                        }
 
-                                    if (string.IsNullOrEmpty(cvSecondarsmtpDomainregKey) && resultString.StartsWith("smtp:"))
-                                    {
-                                        adPropertyVal = resultString.Substring(resultString.IndexOf(":") + 1);
-                                        debug.DebugLvl(functionName, 2, "Found secondary smtp address [{0}] ", adPropertyVal);
-                                        CacheImpl.AddToCustomEntity(string.Format("USER_{0}_AD_PROPERTY_{1}", objectSamName, adProperty), adPropertyVal, key);
-                                        isResultFound = true;
-                                        break;
-                                    }
-                                    if (!string.IsNullOrEmpty(cvSecondarsmtpDomainregKey) && resultString.Substring(resultString.IndexOf("@") + 1) == cvSecondarsmtpDomainregKey)
-                                    {
-                                        adPropertyVal = resultString.Substring(resultString.IndexOf(":") + 1);
-                                        debug.DebugLvl(functionName, 2, "Found secondary smtp address [{0}] for domain [{1}] address found in registry.", adPropertyVal, cvSecondarsmtpDomainregKey);
-                                        debug.DebugLvl(functionName, 4, "Property Value found and added in cache: [{1}]", adPropertyVal);
-                                        CacheImpl.AddToCustomEntity(string.Format("USER_{0}_AD_PROPERTY_{1}", objectSamName, adProperty), adPropertyVal, key);
-                                        isResultFound = true;
-                                        break;
+                                        if (string.IsNullOrEmpty(cvSecondarsmtpDomainregKey) && resultString.StartsWith("smtp:"))
+                                        {
+                                            adPropertyVal = resultString.Substring(resultString.IndexOf(":") + 1);
+                                            debug.DebugLvl(functionName, 2, "Found secondary smtp address [{0}] ", adPropertyVal);
+                                            CacheImpl.AddToCustomEntity(string.Format("USER_{0}_AD_PROPERTY_{1}", objectSamName, adProperty), adPropertyVal, key);
+                                            isResultFound = true;
+                                            break;
+                                        }
+                                        if (!string.IsNullOrEmpty(cvSecondarsmtpDomainregKey) && resultString.Substring(resultString.IndexOf("@") + 1) == cvSecondarsmtpDomainregKey)
+                                        {
+                                            adPropertyVal = resultString.Substring(resultString.IndexOf(":") + 1);
+                                            debug.DebugLvl(functionName, 2, "Found secondary smtp address [{0}] for domain [{1}] address found in registry.", adPropertyVal, cvSecondarsmtpDomainregKey);
+                                            debug.DebugLvl(functionName, 4, "Property Value found and added in cache: [{0}]", adPropertyVal);
+                                            CacheImpl.AddToCustomEntity(string.Format("USER_{0}_AD_PROPERTY_{1}", objectSamName, adProperty), adPropertyVal, key);
+                                            isResultFound = true;
+                                            break;
+                                        }
                                     }
 
                                     break;
