@@ -462,18 +462,16 @@ namespace DM2WebLib.Query_XML_Classes
                         {
                             if (xmlr.HasAttributes == true)
                             {
-                                // The attributes are handled one at a time. Each pass resets the
-                                // operator to containsAll and assigns it, so an attribute that
-                                // comes after intraoperator sets TagOperator back to containsAll.
-                                // Writing val before intraoperator, as the builder does, keeps the
-                                // operator.
+                                // The attributes are handled one at a time, in any order. Only
+                                // the intraoperator attribute sets TagOperator.
                                 while (xmlr.MoveToNextAttribute() == true)
                                 {
                                     IntraFieldRelationOperator tagOperator = IntraFieldRelationOperator.containsAll;
                                     TagAttributeRetriever(xmlr.Name, xmlr.Value, ";",
                                                           new CollectionUtils.GenericOperation<string>(cFields.InsertTag),
                                                           out tagOperator);
-                                    cFields.TagOperator = tagOperator;
+                                    if (xmlr.Name == "intraoperator")
+                                        cFields.TagOperator = tagOperator;
                                 }
                             }
                         }
@@ -489,7 +487,8 @@ namespace DM2WebLib.Query_XML_Classes
                                     TagAttributeRetriever(xmlr.Name, xmlr.Value, ";",
                                                           new CollectionUtils.GenericOperation<string>(cFields.InsertTagUserPair),
                                                           out tagUserOperator);
-                                    cFields.TagUserPairOperator = tagUserOperator;
+                                    if (xmlr.Name == "intraoperator")
+                                        cFields.TagUserPairOperator = tagUserOperator;
                                 }
                             }
                         }

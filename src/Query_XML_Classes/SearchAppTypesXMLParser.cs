@@ -21,10 +21,15 @@ namespace DM2WebLib.Query_XML_Classes
         }
 
         /// <summary>
-        /// Always succeeds because this element carries all its data in attributes.
+        /// The element carries all its data in attributes; this only reads to its closing tag.
         /// </summary>
         protected override bool GetSubNodes(ref XmlTextReader xmlr, ref Object objInstance)
         {
+            while (xmlr.Read())
+            {
+                if (xmlr.NodeType == XmlNodeType.EndElement && String.Compare(xmlr.Name, "searchAppTypes", StringComparison.OrdinalIgnoreCase) == 0)
+                    return true;
+            }
             return true;
         }
 
@@ -87,6 +92,20 @@ namespace DM2WebLib.Query_XML_Classes
                         else if (string.Equals(xmlr.Value, "0", StringComparison.OrdinalIgnoreCase))
                         {
                             obj.LotusNotes = false;
+                        }
+                        else
+                        {
+                            return false;
+                        }
+                        break;
+                    case "sharepoint":
+                        if (string.Equals(xmlr.Value, "1", StringComparison.OrdinalIgnoreCase))
+                        {
+                            obj.SharePoint = true;
+                        }
+                        else if (string.Equals(xmlr.Value, "0", StringComparison.OrdinalIgnoreCase))
+                        {
+                            obj.SharePoint = false;
                         }
                         else
                         {

@@ -40,8 +40,7 @@ namespace DM2WebLib.Result_XML_Classes
                 return false;
 
             // Attribute names are written in mixed case (mailBox, recieveTime, linkOwners,
-            // attachedTo, attachmentName, messageFlags) while the parser reads most of them in
-            // lower case, so those values do not come back when the output is parsed again.
+            // attachedTo, attachmentName, messageFlags), the same names EMailXMLParser reads.
             xmlw.WriteAttributeString("mailBox", thisnode.MailBox); //mailbox
             xmlw.WriteAttributeString("subject", thisnode.Subject); //subject
             // An unset time is written as 0 instead of converting MinValue.

@@ -185,8 +185,8 @@ namespace DM2WebLib.Result_XML_Classes
 		}
 
 		/// <summary>
-		/// Timing is written in seconds via TimeTakenInSeconds, while the parser never reads
-		/// timeTakenSeconds back.
+		/// Timing is written in seconds via TimeTakenInSeconds; the parser reads timeTakenSeconds
+		/// back into milliseconds.
 		/// </summary>
 		protected override bool PopulateThisNode( ref XmlTextWriter xmlw, IdmResultSetBase resultStructure )
 		{   /*
@@ -347,6 +347,11 @@ namespace DM2WebLib.Result_XML_Classes
 					case "searchHint":
 						if( xmlr.Value.Length > 0 )
 							proccessingInfo.SearchHint = xmlr.Value;
+						break;
+					case "timeTakenSeconds":
+						double seconds;
+						if( xmlr.Value.Length > 0 && double.TryParse( xmlr.Value, out seconds ) )
+							proccessingInfo.TimeTakeninMilliSeconds = (ulong)Math.Round( seconds * 1000 );
 						break;
 					case "sampledHits":
 						if( xmlr.Value.Length > 0 && ulong.TryParse( xmlr.Value, out result ) )
