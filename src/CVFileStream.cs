@@ -80,7 +80,7 @@ namespace DM2WebLib
             int countRead = 0;
 
             // number of waits allowed for an in-progress download
-            int lTimes = CVStream.waitTimes;
+            int lTimes = this.waitTimes;
 
             do
             {
@@ -101,7 +101,7 @@ namespace DM2WebLib
 
                     // A completed download that still reads 0 bytes is treated as the true end of
                     // the file.
-                    if (status == DownloadStatus.DownloadFailed || status == DownloadStatus.DownloadCompleted)
+                    if (status == DownloadStatus.DownloadFailed || status == DownloadStatus.Downloaded)
                     {
                         CVStream.WebServerLogger.DebugLvl(TAG, 1, "Download is completed or failed. Stop waiting and return to client");
 
@@ -112,7 +112,7 @@ namespace DM2WebLib
                     {
                         if (lTimes-- <= 0)
                         {
-                            CVStream.WebServerLogger.DebugLvl(TAG, 1, "Have tried {0} times, stop waiting.", CVStream.waitTimes);
+                            CVStream.WebServerLogger.DebugLvl(TAG, 1, "Have tried {0} times, stop waiting.", this.waitTimes);
 
                             break;
                         }

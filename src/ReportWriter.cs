@@ -95,6 +95,13 @@ namespace DM2WebLib
             return processedLine;
         }
 
+        // A JSON line becomes a text line of its values in order (quoted as the csv needs), then
+        // takes the same column exclusion and conversion.
+        protected override string ProcessLine(JObject jobj)
+        {
+            return ProcessLine(string.Join(",", jobj.Properties().Select(p => HandleSpecialChars(p.Value.ToString()))));
+        }
+
         private readonly string[] specialChars = new[] {",", "\r\n", "\n"};
 
         public override string HandleSpecialChars(string str, bool encloseInDoubleQuotes = true)
