@@ -90,6 +90,7 @@ namespace DM2WebLib
                 // tokens they contain. For example "sol-sparc_" must come before "sol_", "hp-ia64"
                 // before "hp_", "WinX64" and "WIN32" before "WIN", and "aix-ppc" before "aix".
                 // "MAC" is checked first, so any input containing "mac" in any case maps to MAC.
+                // "Darwin" is tested before "WIN", which it contains.
                 if (inputString.IndexOf(MACINTOSH, System.StringComparison.CurrentCultureIgnoreCase) > -1)
                     name = types[MACINTOSH];
                 else if (inputString.IndexOf(SOLARIS_X86_X64, System.StringComparison.CurrentCultureIgnoreCase) > -1)
@@ -114,12 +115,14 @@ namespace DM2WebLib
                     name = types[FBSD];
                 else if (inputString.IndexOf(DARWINX86, System.StringComparison.CurrentCultureIgnoreCase) > -1 || inputString.IndexOf(DARWIN32, System.StringComparison.CurrentCultureIgnoreCase) > -1)
                     name = types[DARWINX86];
-                else if (inputString.IndexOf(DARWIN, System.StringComparison.CurrentCultureIgnoreCase) > -1)
+                else if (inputString.IndexOf(DARWIN, System.StringComparison.CurrentCultureIgnoreCase) > -1 || inputString.IndexOf(types[DARWIN], System.StringComparison.CurrentCultureIgnoreCase) > -1)
                     name = types[DARWIN];
                 else if (inputString.IndexOf(LINUXPPC64, System.StringComparison.CurrentCultureIgnoreCase) > -1 || inputString.IndexOf(LINUXPPC, System.StringComparison.CurrentCultureIgnoreCase) > -1)
                     name = types[LINUXPPC64];
                 else if (inputString.IndexOf(LinuxX86, System.StringComparison.CurrentCultureIgnoreCase) > -1 || inputString.IndexOf(LINUX_32, System.StringComparison.CurrentCultureIgnoreCase) > -1)
                     name = types[LinuxX86];
+                else if (inputString.IndexOf(LINUX_64, System.StringComparison.CurrentCultureIgnoreCase) > -1)
+                    name = types[LINUX_64];
                 else if (inputString.IndexOf(LINUX, System.StringComparison.CurrentCultureIgnoreCase) > -1)
                     name = types[LINUX];
                 else if (inputString.IndexOf(UNIX, System.StringComparison.CurrentCultureIgnoreCase) > -1)

@@ -72,7 +72,7 @@ namespace DM2WebLib
                 CharacterDictionary.ENCODEMAP = new Dictionary<int, string>();
                 foreach (int i in CharacterDictionary.UNICODECHARACTERCODES)
                 {
-                    CharacterDictionary.ENCODEMAP.Add(i, "&#" + i.ToString());
+                    CharacterDictionary.ENCODEMAP.Add(i, string.Format(ENTITYREFERENCEFORMAT, i));
                 }
             }
 

@@ -346,12 +346,13 @@ namespace DM2WebLib
                 bool nextprevline = true;
 
                 // A line is pulled only from the side that was written last; the other side keeps
-                // its pending line. Ties go to file1, which keeps the merge stable.
+                // its pending line, and a side whose stream has ended still compares while it holds
+                // one. Ties go to file1, which keeps the merge stable.
                 while (!(webstr.IsEndOfStream && prevstr.IsEndOfStream))
                 {
                     cancelMerge.Token.ThrowIfCancellationRequested();
 
-                    if (!webstr.IsEndOfStream && !prevstr.IsEndOfStream)
+                    if ((!webstr.IsEndOfStream || !nextwebLine) && (!prevstr.IsEndOfStream || !nextprevline))
                     {
                         if (nextwebLine)
                         {
@@ -378,9 +379,21 @@ namespace DM2WebLib
 
                         }
 
-                        // A blank line yields an empty key and is not compared. The read flags are
-                        // left unchanged, so the next pass reads again from both sides.
-                        if (!string.IsNullOrEmpty(webvalue) && !string.IsNullOrEmpty(prevvalue))
+                        // A line with an empty key is not compared: it is written as it is (a blank
+                        // line is dropped) and only its own side reads on; the other keeps its line.
+                        if (string.IsNullOrEmpty(webvalue) || string.IsNullOrEmpty(prevvalue))
+                        {
+                            bool web = string.IsNullOrEmpty(webvalue);
+                            string data = web ? webdata : prevdata;
+                            if (!string.IsNullOrEmpty(data))
+                            {
+                                opstr.WriteLine(data);
+                            }
+                            if (web) webdata = string.Empty; else prevdata = string.Empty;
+                            nextwebLine = web;
+                            nextprevline = !web;
+                        }
+                        else
                         {
                             int comparison = Compare(webvalue, prevvalue);
 
@@ -402,8 +415,8 @@ namespace DM2WebLib
                     }
                     else
                     {
-                        // Once one side is exhausted, its pending line is flushed and the rest of
-                        // the other side is copied verbatim, since it is already sorted.
+                        // Once one side is exhausted with no line pending, the other side's pending
+                        // line is flushed and its rest copied verbatim, since it is already sorted.
                         if (webstr.IsEndOfStream)
                         {
                             if (!string.IsNullOrEmpty(prevdata))
@@ -486,7 +499,8 @@ namespace DM2WebLib
         }
 
         /// <summary>
-        /// K-way merge that reads only the first file of each queued set. Each round scans every
+        /// K-way merge that reads each queued set (all its split files) as one stream, skipping blank
+        /// lines. Each round scans every
         /// current line, picks the smallest value (largest when descending), writes that line and
         /// advances only its reader.
         /// </summary>
@@ -505,7 +519,7 @@ namespace DM2WebLib
             }
 
             int readers = filesToMerge.Count;
-            StreamReader[] sreaders = new StreamReader[readers];
+            MultiStreamReader[] sreaders = new MultiStreamReader[readers];
             string[] Line = new string[readers];
 
             List<string> files = new List<string>();
@@ -513,9 +527,9 @@ namespace DM2WebLib
             {
                 List<string> file = null;
                 filesToMerge.TryDequeue(out file);
-                files.Add(file[0]);
-                sreaders[i] = new StreamReader(new BufferedStream(new FileStream(file[0], FileMode.Open, FileAccess.Read)));
-                Line[i] = sreaders[i].ReadLine();
+                files.AddRange(file);
+                sreaders[i] = new MultiStreamReader(file);
+                Line[i] = ReadNextLine(sreaders[i]);
             }
             LogUtil.getLogger().DebugLvl("MergeSort:DoOnePassMerge", 2, "Merging files {0} ", string.Join(";", files.ToArray()));
             try
@@ -550,14 +564,7 @@ namespace DM2WebLib
                         opstr.WriteLine(Line[rowToWriteIndex]);
 
                     // Null marks an exhausted reader, so the scan skips it from then on.
-                    if (sreaders[rowToWriteIndex].EndOfStream)
-                    {
-                        Line[rowToWriteIndex] = null;
-                    }
-                    else
-                    {
-                        Line[rowToWriteIndex] = sreaders[rowToWriteIndex].ReadLine();
-                    }
+                    Line[rowToWriteIndex] = ReadNextLine(sreaders[rowToWriteIndex]);
                 }
             }
             catch (Exception ex)
@@ -579,6 +586,19 @@ namespace DM2WebLib
                 opstr.Close();
                 filesToMerge.Enqueue(opstr.WrittenFiles);
             }
+        }
+
+        /// <summary>
+        /// The next non-blank line of the set, or null at its end.
+        /// </summary>
+        private static string ReadNextLine(MultiStreamReader reader)
+        {
+            string line = null;
+            while (string.IsNullOrEmpty(line) && !reader.IsEndOfStream)
+            {
+                line = reader.ReadLine();
+            }
+            return string.IsNullOrEmpty(line) ? null : line;
         }
 
         protected void Init()

@@ -262,9 +262,9 @@ namespace DM2WebLib
         // Getter is intentionally made private
         private FileStream GetNewStream()
         {
-            // The name has the form path\prefix_N.ext, e.g. path\Results_0.csv then Results_1.csv.
-            // The backslash separator is fixed, so a Windows-style path is assumed.
-            string fileName = string.Format(@"{0}\{1}_{2}.{3}", path, filePrefix, writerIndex++, FileExt);
+            // The name has the form path/prefix_N.ext, e.g. path/Results_0.csv then Results_1.csv,
+            // joined with the platform's separator.
+            string fileName = Path.Combine(path, string.Format("{0}_{1}.{2}", filePrefix, writerIndex++, FileExt));
             if (writtenFiles == null)
             {
                 writtenFiles = new List<string>();
@@ -331,8 +331,8 @@ namespace DM2WebLib
         {
             get
             {
-                // The check is currentLines > MaxLines and the counter is raised before this
-                // check. With MaxLines 500000 a file therefore holds 500,001 data lines, plus any
+                // The counter is raised before this check and counts the lines already in the file
+                // plus this one, so with MaxLines 500000 a file holds 500,000 data lines, plus any
                 // header, before the next file starts.
                 if (currentWriter == null || ((MaxLines != -1) && (currentLines > MaxLines)))
                 {
@@ -340,7 +340,7 @@ namespace DM2WebLib
                     {
                         currentWriter.Close();
                     }
-                    currentLines = 0;
+                    currentLines = 1; // the line being written is the new file's first
                     currentWriter = new StreamWriter(GetNewStream());
                     // Headers are written after the counter reset, so the header line is not
                     // counted toward MaxLines.
