@@ -499,10 +499,9 @@ namespace DM2WebLib
         }
 
         /// <summary>
-        /// K-way merge that reads each queued set (all its split files) as one stream, skipping blank
-        /// lines. Each round scans every
-        /// current line, picks the smallest value (largest when descending), writes that line and
-        /// advances only its reader.
+        /// K-way merge that reads each queued set (all its split files) as one stream, skipping
+        /// blank lines. Each round scans every current line, picks the smallest value (largest
+        /// when descending), writes that line and advances only its reader.
         /// </summary>
         public void DoOnePassMerge()
         {
