@@ -207,6 +207,9 @@ namespace DM2WebLib.Tests
             writer.Close();
 
             Assert.Equal(new[] { "\"a \"\"quoted\"\", name\",10", "b,20" }, File.ReadAllLines(writer.WrittenFiles.Single()));
+            // Commas inside quotes do not split; quotes are doubled but not added when asked not to.
+            Assert.Equal(new[] { "\"x, \"\"y\"\"\"", "z", "" }, csvWriter.Split("\"x, \"\"y\"\"\",z,", ','));
+            Assert.Equal("x, \"\"y\"\"", writer.HandleSpecialChars("x, \"y\"", false));
         }
 
         // U2: a JSON-lines report holds each object written, in order.
@@ -284,9 +287,13 @@ namespace DM2WebLib.Tests
             File.WriteAllText(leaf, "abc");
 
             Assert.True(CVDirectory.Exists(deep));
+            // A linked folder is a reparse point: skipped unless the caller asks to follow it.
+            string link = Path.Combine(root, "link");
+            Directory.CreateSymbolicLink(link, deep);
             Assert.Equal(new[] { top, leaf }, CVDirectory.GetAllFiles(root));
+            Assert.Equal(new[] { top, Path.Combine(link, "leaf.log"), leaf }, CVDirectory.GetAllFiles(root, false));
             Assert.Equal(new[] { top }, CVDirectory.GetAllFiles(root, new HashSet<string> { Path.Combine(root, "a") }));
-            Assert.Equal(new[] { Path.Combine(root, "a") }, CVDirectory.GetDirectories(root));
+            Assert.Equal(new[] { Path.Combine(root, "a"), link }, CVDirectory.GetDirectories(root).OrderBy(d => d));
             Assert.Equal(new[] { leaf }, CVDirectory.GetFiles(deep, "*.log"));
 
             Assert.Equal("hello", CVFile.ReadAllText(top));
@@ -305,6 +312,7 @@ namespace DM2WebLib.Tests
             Assert.True(CVDirectory.DeleteEmptyDirectoryRecursive(root));
             Assert.False(CVDirectory.Exists(Path.Combine(root, "a", "empty")));
             Assert.True(CVDirectory.Exists(deep));
+            Assert.True(CVDirectory.Exists(link));
             CVDirectory.Delete(deep);
             Assert.True(CVDirectory.Exists(deep));
 
