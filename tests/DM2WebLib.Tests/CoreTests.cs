@@ -192,7 +192,6 @@ namespace DM2WebLib.Tests
         {
             TestEnvironment.SetRegistry("Session", "nDM2WEBSITEPORT", "81");
             TestEnvironment.SetRegistry("Base", Constants.KEY_GALAXY_HOME, "/opt/galaxy");
-            Set(Constants.CACHE_DATA_FILES_PATH_REG_KEY, "/var/restore");
             Set(Constants.CONTENT_PREVIEW_PORT_KEY, "8181");
             TestEnvironment.SetRegistry(Constants.CONTENT_ANALYZER_CAT, Constants.CONTENT_PREVIEW_PORT_KEY, "8181");
             TestEnvironment.SetRegistry("Base", Constants.PLATFORM_TYPE_KEY, "4");
@@ -203,7 +202,7 @@ namespace DM2WebLib.Tests
             Assert.Equal("http://localhost/cvbrowse", dmConf.getBrowseServiceLocation());
             Assert.Equal("/opt/galaxy", dmConf.getGalaxyHomeDir());
             Assert.Equal(System.IO.Path.Combine("/opt/galaxy", "Reports", "MetricsUpload", "Upload"), dmConf.GetMetricsUploadPath());
-            Assert.Equal("/var/restore", dmConf.getRestoreFolderPath());
+            Assert.Equal(TestEnvironment.RestoreFolder, dmConf.getRestoreFolderPath());
             Assert.Equal("/var/jobresults", dmConf.getJobResultsDirectory());
             Assert.Equal("http://localhost:8181/CvContentPreviewGenApp/rest/messagequeue/DoAnalysis",
                 dmConf.GetContentPreviewServiceURL(ExtractorServiceCallMode.RestDoAnalysis));

@@ -44,8 +44,6 @@ namespace DM2WebLib.Tests
 
         private static MergeSort NewMerge(string dir, string prefix)
         {
-            // Init reads the restore folder; the same value as the core tests use, since it is cached.
-            TestEnvironment.SetRegistry(Constants.WEBSEARCH_CAT, Constants.CACHE_DATA_FILES_PATH_REG_KEY, "/var/restore");
             return new MergeSort { DirPath = dir, Prefix = prefix };
         }
 

@@ -21,6 +21,7 @@ namespace DM2WebLib.Tests
         public static string Root { get; private set; }
         public static string RegistryRoot => Path.Combine(Root, "registry");
         public static string LogDir => Path.Combine(Root, "logs");
+        public static string RestoreFolder => Path.Combine(Root, "restore");
 
         [ModuleInitializer]
         internal static void Initialize()
@@ -33,6 +34,7 @@ namespace DM2WebLib.Tests
             Environment.SetEnvironmentVariable("DM2_INSTANCE_FOCUS", Instance);
             AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { Directory.Delete(Root, true); } catch (IOException) { } };
 
+            SetRegistry(Constants.WEBSEARCH_CAT, Constants.CACHE_DATA_FILES_PATH_REG_KEY, RestoreFolder);
             SetRegistry("CommServe", "sCSHOSTNAME", "cs01.example.test");
             SetRegistry("CommServe", "sCSCLIENTNAME", "cs01");
             SetRegistry("Database", "sINSTANCE", "localhost");
