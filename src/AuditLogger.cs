@@ -114,7 +114,7 @@ namespace DM2WebLib
         /// </summary>
         public AuditLogger()
         {
-            getLogger();
+            _logger = getLogger()._logger;
         }
 
         public void setJobId(ulong oJobId)
@@ -354,7 +354,7 @@ namespace DM2WebLib
         private void LogAudit(string messageId, params object[] argList)
         {
             string message;
-            ResourceManager rmResourceManager = new ResourceManager("Dm2WebLib.ResConstants", typeof(AuditLogger).Assembly);
+            ResourceManager rmResourceManager = new ResourceManager("DM2WebLib.ResConstants", typeof(AuditLogger).Assembly);
 
             try
             {

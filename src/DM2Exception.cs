@@ -38,7 +38,7 @@ namespace DM2WebLib
         /// Constructor with message parameter. Causes EvDebugDM2Wrapper object to be created with default focus
         /// </summary>
         /// <param name="message">The exception message</param>
-        public DM2Exception(String message)
+        public DM2Exception(String message) : base(message)
         {
             // Create _debug
             if (null == _debug)

@@ -508,9 +508,8 @@ namespace DM2WebLib
         /// Converts the finished send task into resp. Network failures are mapped to status codes:
         /// a failed name lookup or connection becomes NotFound, a timeout becomes RequestTimeout,
         /// and a protocol error takes the status code from the server response when one is present.
-        /// Anything unmapped becomes InternalServerError. A cancelled timeout surfaces as an
-        /// AggregateException around a cancellation exception, which falls into the generic branch
-        /// as InternalServerError.
+        /// Anything unmapped becomes InternalServerError. .NET reports a failed lookup or connection
+        /// through HttpRequestException.HttpRequestError, and a timeout as a cancelled task.
         /// </summary>
         private static void ProcessHttpResponse(string function, Task<HttpResponseMessage> requestTask, HttpReq httpReq, HttpResp resp)
         {
@@ -535,6 +534,11 @@ namespace DM2WebLib
                 else if (innerException is System.Net.Http.HttpRequestException)
                 {
                     var inner = innerException.InnerException;
+                    var requestError = ((System.Net.Http.HttpRequestException)innerException).HttpRequestError;
+                    if ((requestError == HttpRequestError.NameResolutionError) || (requestError == HttpRequestError.ConnectionError))
+                    {
+                        resp.statusCode = HttpStatusCode.NotFound;
+                    }
                     if (inner == null)
                     {
                         innerExceptionMessage = String.Format("No Inner HttpRequestException found for url [{0}] with message [{1}]", GetAbstractUrl(httpReq.inputUrl), innerException.Message);
@@ -578,6 +582,10 @@ namespace DM2WebLib
                 }
                 else
                 {
+                    if (innerException is OperationCanceledException)
+                    {
+                        resp.statusCode = HttpStatusCode.RequestTimeout;
+                    }
                     innerExceptionMessage = String.Format(
                                                 "Exception of type [{0}] for url [{1}], with message [{2}]",
                                                 innerException.GetType().ToString(),

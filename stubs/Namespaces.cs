@@ -1,5 +1,6 @@
 // Stand-ins for namespaces of other assemblies that the library names only in a using directive;
 // nothing is taken from them. Each holds an internal marker so the namespace exists.
+namespace AppMsg { internal static class NamespaceMarker { } }
 namespace CommonCode { internal static class NamespaceMarker { } }
 namespace CVManagedLogger { internal static class NamespaceMarker { } }
 namespace CVXmlManagedMsg { internal static class NamespaceMarker { } }

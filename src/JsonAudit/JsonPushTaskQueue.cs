@@ -103,7 +103,7 @@ namespace DM2WebLib.JsonAudit
                     // started, so it is started here.
                     if (_taskInfoInitialized)
                     {
-                        _xmlMetaData.InitializeTimerInfo();
+                        _xmlMetaData.InitializeTimerInfo(value);
                     }
                 }
 
@@ -652,7 +652,15 @@ namespace DM2WebLib.JsonAudit
                         if (innerEx is HttpRequestException)
                         {
                             Exception webEx = innerEx.InnerException;
-                            if (webEx != null && webEx is WebException)
+                            HttpRequestError requestError = ((HttpRequestException)innerEx).HttpRequestError;
+                            if (requestError == HttpRequestError.NameResolutionError
+                                || requestError == HttpRequestError.ConnectionError)
+                            {
+                                statusCode = HttpStatusCode.NotFound;
+                                status = (int)XmlMetaData.FileStatus.UrlDown;
+                                this._xmlMetaData.PostUrlPingStatus = false;
+                            }
+                            else if (webEx != null && webEx is WebException)
                             {
                                 WebException wex = webEx as WebException;
                                 if (wex.Status == WebExceptionStatus.NameResolutionFailure
@@ -970,8 +978,10 @@ namespace DM2WebLib.JsonAudit
 
             public bool PostUrlPingStatus { get; set; }
 
-            public void InitializeTimerInfo()
+            public void InitializeTimerInfo(string postUrl = null)
             {
+                // A URL set after Initialize (DeferSolrInitialize) is passed in here.
+                _postUrl = postUrl ?? _postUrl;
                 if (_timer == null && !string.IsNullOrWhiteSpace(this._postUrl))
                 {
                     _timer = new Timer(new TimerCallback(this.TimerRetryInfo), null, 0, DEFAULT_RETRY_INTERVAL);
