@@ -111,6 +111,8 @@ namespace DM2WebLib.Tests
             string error = null;
             Assert.Null(HttpUtil.Get(refusedUrl, ref error));
             Assert.False(string.IsNullOrEmpty(error));
+            // A failure before the send (a malformed address) is an InternalServerError.
+            Assert.Equal(HttpStatusCode.InternalServerError, HttpUtil.HttpGet(new HttpUtil.HttpReq { inputUrl = "no address" }).statusCode);
 
             using (LoopbackHttpServer server = new LoopbackHttpServer(r => { System.Threading.Thread.Sleep(3000); return (200, "late"); }))
             {
