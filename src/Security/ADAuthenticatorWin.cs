@@ -539,6 +539,7 @@ namespace DM2WebLib.Security
                 _groupMemberDNs.Clear();
                 _groupGUIDs.Clear();
                 _groupSIDs.Clear();
+                _groupObjects.Clear();
                 _groupCommonNamesWithHostName.Clear();
             }
         }

@@ -276,6 +276,7 @@ namespace DM2WebLib.Security
                 _groupMemberDNs.Clear();
                 _groupGUIDs.Clear();
                 _groupSIDs.Clear();
+                _groupObjects.Clear();
                 _groupCommonNamesWithHostName.Clear();
             }
         }
@@ -860,6 +861,10 @@ namespace DM2WebLib.Security
                 {
                     _serviceUser = userAlias;
                     _serviceUserPwd = pwd;
+                }
+                else
+                {
+                    return false;
                 }
                 if (CustomizeAttribute("baseDN") != "baseDN")
                 {
@@ -2953,7 +2958,7 @@ namespace DM2WebLib.Security
                         {
                             groupWiseUserQuery = "(|" + groupWiseUserQuery + ")";
                         }
-                        groupWiseUserQuery = "(&" + CustomizeAttribute("FilterGroup") + "(" + groupWiseUserQuery + "))";
+                        groupWiseUserQuery = "(&" + CustomizeAttribute("FilterGroup") + groupWiseUserQuery + ")";
                         cumulatingResults = SearchLDAPUnix(
                             groupWiseUserQuery,
                             attributeList);
@@ -3172,6 +3177,7 @@ namespace DM2WebLib.Security
                 if (primaryGroupObject != null && primaryGroupObject is string)
                 {
                     strPrimaryGroupDN = primaryGroupObject as string;
+                    strPrimaryGroupName = CacheImpl.Get(strPrimaryGroupSID + "_" + CN, CacheImpl.CacheEntity.LDAPRIDGrp) as string ?? "";
                     isNotPresentInCache = false;
                     debug.DebugLvl(functionName, 3, "Primary Group for SID [{0}] found in cache [{1}]", strPrimaryGroupSID, strPrimaryGroupDN);
                 }
@@ -3196,6 +3202,7 @@ namespace DM2WebLib.Security
                     if (isNotPresentInCache)
                     {
                         CacheImpl.Add(strPrimaryGroupSID, strPrimaryGroupDN, CacheImpl.CacheEntity.LDAPRIDGrp);
+                        CacheImpl.Add(strPrimaryGroupSID + "_" + CN, strPrimaryGroupName, CacheImpl.CacheEntity.LDAPRIDGrp);
                     }
 
                     lockObj.ExitWriteLock();

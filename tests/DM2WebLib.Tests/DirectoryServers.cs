@@ -108,7 +108,8 @@ namespace DM2WebLib.Tests
     /// Samba as an Active Directory domain controller on 127.0.0.1:389 (the code binds there itself),
     /// provisioned in a temp folder with its own smb.conf; simple binds are allowed. NetBIOS domain
     /// LOCALHOST, so the domain name also reaches the server for the logins that connect to it.
-    /// alice is in Team A, which is in Department; bob is in NULL Readers; both in Domain Users.
+    /// alice is in Team A, which is in Department; bob is in NULL Readers; both in Domain Users,
+    /// which is in All Staff.
     /// </summary>
     public class SambaDirectory : ServerFixture
     {
@@ -137,7 +138,8 @@ namespace DM2WebLib.Tests
                 + User("Bob Baker", "bob", "B0b!Passw0rd", "")
                 + Group("Team A", "CN=Alice Archer," + Users)
                 + Group("Department", "CN=Team A," + Users)
-                + Group("NULL Readers", "CN=Bob Baker," + Users));
+                + Group("NULL Readers", "CN=Bob Baker," + Users)
+                + Group("All Staff", "CN=Domain Users," + Users));
             Run("ldbadd", "-H", samDb, ldif);
             Start(389, "samba", "-i", "-M", "single", "-s", conf);
         }

@@ -34,6 +34,8 @@ namespace DM2WebLib.Tests
             LoginAlice().Dispose();
             using (Authenticator auth = new Authenticator { ADServerName = SambaDirectory.Host })
                 Assert.False(auth.AuthenticateAgainstAD("alice", "Wrong!Passw0rd", SambaDirectory.Domain, false));
+            using (Authenticator auth = new Authenticator { ADServerName = SambaDirectory.Host })
+                Assert.False(auth.AuthenticateAgainstAD("alice", "", SambaDirectory.Domain, false));
             Assert.True(AuthUtils.isValidADUser(SambaDirectory.Host, "alice", SambaDirectory.AlicePassword, SambaDirectory.Domain, false));
             Assert.False(AuthUtils.isValidADUser(SambaDirectory.Host, "alice", "Wrong!Passw0rd", SambaDirectory.Domain, false));
         }
@@ -60,7 +62,8 @@ namespace DM2WebLib.Tests
         [Fact]
         public void UserGroups_IncludeNestedAndPrimaryGroups_WithTheirSidsAndGuids()
         {
-            string[] groups = { "Department", "Domain Users", "Team A" };
+            // All Staff and the built-in Users hold Domain Users, alice's primary group.
+            string[] groups = { "All Staff", "Department", "Domain Users", "Team A", "Users" };
             Dictionary<string, string>[] held = groups.Select(samba.Read).ToArray();
             Dictionary<string, string> alice = samba.Read("alice");
             using (Authenticator auth = LoginAlice())
@@ -77,6 +80,21 @@ namespace DM2WebLib.Tests
                 Assert.Equal(sids.OrderBy(s => s), auth.SIDList.OrderBy(s => s));
                 Assert.Equal(new[] { alice["objectGUID"] }.Concat(held.Select(g => g["objectGUID"])).OrderBy(g => g),
                     auth.ADUserAndGroupGUIDs.Split(';').OrderBy(g => g));
+            }
+        }
+
+        [Fact]
+        public void SwitchingTheUser_GivesTheSecondUsersGroups_WithTheCachedPrimaryGroup()
+        {
+            string[] bobsGroups = { "All Staff", "Domain Users", "NULL Readers", "Users" };
+            using (Authenticator auth = LoginAlice())
+            {
+                auth.SearchUserName = "alice";
+                Assert.Contains("Domain Users", auth.DirectoryUserGroups.Select(g => g.objectName));
+                // bob's primary group is now read from the cache alice's lookup filled.
+                auth.SearchUserName = "bob";
+                Assert.Equal(bobsGroups, auth.DirectoryUserGroups.Select(g => g.objectName).OrderBy(g => g));
+                Assert.Equal(bobsGroups, auth.DirectoryUserGroupNames.OrderBy(g => g));
             }
         }
 
