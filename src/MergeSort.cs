@@ -547,6 +547,13 @@ namespace DM2WebLib
                         {
                             isEOF = true;
                             string value = csvWriter.Split(Line[i], ',')[Column];
+                            // A line with an empty key is written as it comes, as the pairwise merge
+                            // writes it.
+                            if (string.IsNullOrEmpty(value))
+                            {
+                                rowToWriteIndex = i;
+                                break;
+                            }
                             // When rowToWrite is null the comparison result is ignored, because
                             // the null check below takes the first non-empty line.
                             int comparison = Compare(rowToWrite, value);
@@ -694,7 +701,11 @@ namespace DM2WebLib
                     Cleanup();
                 }
 
-                FireMergeCompleted();
+                // Merge() has raised the event already when it completed the pending merges.
+                if (!syncMerge)
+                {
+                    FireMergeCompleted();
+                }
             }
         }
         #endregion

@@ -74,7 +74,7 @@ namespace DM2WebLib
         {
             get
             {
-                if (readers[currentReadIndex].EndOfStream)
+                while (readers[currentReadIndex].EndOfStream)
                 {
                     readers[currentReadIndex].Close();
                     currentReadIndex++;

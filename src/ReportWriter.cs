@@ -203,7 +203,7 @@ namespace DM2WebLib
 
         protected override string ProcessLine(JObject jobj)
         {
-            return jobj.ToString();
+            return jobj.ToString(Newtonsoft.Json.Formatting.None);
         }
 
         public override bool WriteLine(string str)

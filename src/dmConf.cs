@@ -1015,8 +1015,12 @@ namespace DM2WebLib
             {
                 MongoUrlBuilder connectionString = new MongoUrlBuilder();
                 connectionString.Server = new MongoServerAddress(mongoInstance,mongoport);
-                connectionString.Username = mongoCred;
-                connectionString.Password = mongoPassword;
+                // Without a credential the URL names no user: the driver refuses an empty one.
+                if (!string.IsNullOrEmpty(mongoCred))
+                {
+                    connectionString.Username = mongoCred;
+                    connectionString.Password = mongoPassword;
+                }
                 // SSL is only added, never forced off. The flag is read through a cache shared by
                 // every Mongo string.
                 if (IsMongoDbSSLEnabled())

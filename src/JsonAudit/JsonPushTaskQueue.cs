@@ -457,6 +457,7 @@ namespace DM2WebLib.JsonAudit
                         // A forced rename closes the current file even when there is nothing to
                         // write, for example on the age timer or at dispose. Without it, a partly
                         // filled file would never be posted.
+                        this._fInfo.Refresh();
                         if (_fInfo.Exists && forceRename)
                         {
                             Logger.Error(function, "Force renaming file");
@@ -518,18 +519,9 @@ namespace DM2WebLib.JsonAudit
                         sW.Flush();
                     }
 
-                    XmlMetaData.FileStatus currentStatus = XmlMetaData.FileStatus.Created;
-                    // If the search URL is not set yet, or the bounded queue stays full for 5 s,
-                    // the file is recorded as Created. The metadata timer resubmits it later.
-                    if (this._solrInitialized && _postdata.TryAdd(newAuditFile, 5000))
-                    {
-                        currentStatus = XmlMetaData.FileStatus.SubmittedForProcessing;
-                    }
-
-
-                    // The metadata entry is written after the enqueue, so a consumer can finish
-                    // and call DeleteNode before this node exists. The node would then stay and
-                    // the file could be resubmitted.
+                    XmlMetaData.FileStatus currentStatus = this._solrInitialized ? XmlMetaData.FileStatus.SubmittedForProcessing : XmlMetaData.FileStatus.Created;
+                    // The metadata entry is written before the enqueue, so the consumer always
+                    // finds the node it updates or deletes.
                     _xmlMetaData.AddNode(new XmlMetaData.Info
                     {
                         filepath = newAuditFile,
@@ -537,6 +529,13 @@ namespace DM2WebLib.JsonAudit
                         addedtimeTicks = DateTime.Now.Ticks,
                         modifiedtimeTicks = DateTime.Now.Ticks
                     });
+
+                    // If the search URL is not set yet, or the bounded queue stays full for 5 s,
+                    // the file is recorded as Created. The metadata timer resubmits it later.
+                    if (this._solrInitialized && !_postdata.TryAdd(newAuditFile, 5000))
+                    {
+                        _xmlMetaData.UpdateNode(newAuditFile, (int)XmlMetaData.FileStatus.Created, DateTime.Now.Ticks);
+                    }
                 }
             }
             catch (Exception ex)

@@ -8,7 +8,6 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using DM2WebLib.Utils;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -102,8 +101,8 @@ namespace DM2WebLib.Tests
             MergeSort merge = NewMerge(dir, "bg");
             merge.OnePassMerge = false;
             List<string> completed = null;
-            ManualResetEventSlim done = new ManualResetEventSlim();
-            merge.MergeComplete += files => { completed = files; done.Set(); };
+            SemaphoreSlim done = new SemaphoreSlim(0);
+            merge.MergeComplete += files => { completed = files; done.Release(); };
 
             merge.BeginMerge();
             merge.AddFile(WriteSet(dir, "a", Rows("apple", "kiwi")));
@@ -113,6 +112,8 @@ namespace DM2WebLib.Tests
 
             Assert.True(done.Wait(TimeSpan.FromSeconds(30)));
             Assert.Equal(Rows("apple", "banana", "cherry", "date", "fig", "kiwi", "plum"), ReadAll(completed));
+            // The event is raised once per merge.
+            Assert.False(done.Wait(TimeSpan.FromSeconds(1)));
         }
 
         // U1 mends: one side running out while the other holds a pending line, a line with an
@@ -133,17 +134,13 @@ namespace DM2WebLib.Tests
             Assert.True(merge.Merge());
             Assert.Equal(new[] { "x,1", "p,2", "p,3", "p,4", "y,5", "p,6" }, ReadAll(merge.MergedOutput));
 
-            if (!onePass)
-            {
-                merge = NewMerge(dir, "empty");
-                merge.OnePassMerge = false;
-                merge.DataType = typeof(long);
-                merge.Column = 1;
-                merge.AddFile(WriteSet(dir, "c", new[] { "q,", "q,4" }));
-                merge.AddFile(WriteSet(dir, "d", new[] { "r,2", "r,3" }));
-                Assert.True(merge.Merge());
-                Assert.Equal(new[] { "q,", "r,2", "r,3", "q,4" }, ReadAll(merge.MergedOutput));
-            }
+            merge = NewMerge(dir, "empty");
+            merge.OnePassMerge = onePass;
+            merge.DataType = typeof(long);
+            merge.AddFile(WriteSet(dir, "c", new[] { "1,a", ",nokey", "3,c" }));
+            merge.AddFile(WriteSet(dir, "d", new[] { "2,b", "4,d" }));
+            Assert.True(merge.Merge());
+            Assert.Equal(new[] { "1,a", ",nokey", "2,b", "3,c", "4,d" }, ReadAll(merge.MergedOutput));
         }
 
         // U1: a key that is not a number stops the merge and removes what was written.
@@ -210,12 +207,12 @@ namespace DM2WebLib.Tests
             Assert.Equal("x, \"\"y\"\"", writer.HandleSpecialChars("x, \"y\"", false));
         }
 
-        // U2: a JSON-lines report holds each object written, in order.
+        // U2: a JSON-lines report holds each object written, in order, one per line, split at MaxLines.
         [Fact]
         public void JsonReport_WritesEachObjectInOrder()
         {
             string dir = NewDir("u2-json");
-            jsonWriter writer = new jsonWriter(dir, "Audit");
+            jsonWriter writer = new jsonWriter(dir, "Audit") { MaxLines = 2 };
             for (int i = 0; i < 3; i++)
             {
                 Assert.True(writer.WriteLine(new JObject { ["id"] = i, ["user"] = "u" + i }));
@@ -223,17 +220,11 @@ namespace DM2WebLib.Tests
             writer.Close();
             Assert.Throws<NotSupportedException>(() => writer.WriteLine("text"));
 
-            List<JObject> read = new List<JObject>();
-            using (JsonTextReader reader = new JsonTextReader(new StreamReader(writer.WrittenFiles.Single())) { SupportMultipleContent = true })
-            {
-                while (reader.Read())
-                {
-                    read.Add(JObject.Load(reader));
-                }
-            }
+            Assert.Equal(new[] { "Audit_0.json", "Audit_1.json" }, writer.WrittenFiles.Select(Path.GetFileName));
+            Assert.Equal(new[] { 2, 1 }, writer.WrittenFiles.Select(f => File.ReadAllLines(f).Length));
+            List<JObject> read = ReadAll(writer.WrittenFiles).Select(JObject.Parse).ToList();
             Assert.Equal(new[] { 0, 1, 2 }, read.Select(o => (int)o["id"]));
             Assert.Equal("u2", (string)read[2]["user"]);
-            Assert.Equal("Audit_0.json", Path.GetFileName(writer.WrittenFiles.Single()));
         }
 
         // U3: three files read as one, line by line, to the end, and as bytes.
@@ -269,6 +260,18 @@ namespace DM2WebLib.Tests
             {
                 Assert.Equal("a1\na2\nb1\nc1\nc2\n", text.ReadToEnd());
             }
+
+            // An empty file in the middle of the set is stepped over.
+            List<string> withEmpty = WriteSet(dir, "gap", new[] { "a1", "a2" }, new string[0], new[] { "c1" });
+            lines.Clear();
+            using (MultiStreamReader reader = new MultiStreamReader(withEmpty))
+            {
+                while (!reader.IsEndOfStream)
+                {
+                    lines.Add(reader.ReadLine());
+                }
+            }
+            Assert.Equal(new[] { "a1", "a2", "c1" }, lines);
         }
 
         // U4: folders and files nested three deep: listing, copying, moving, hashing, cleaning up.

@@ -8,6 +8,8 @@ using System.Net;
 using System.Net.Http;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using System.Xml.Linq;
 using DM2WebLib.JsonAudit;
 using DM2WebLib.RestUtil;
@@ -340,7 +342,7 @@ namespace DM2WebLib.Tests
                 push.Add(new Dictionary<string, object> { { "user", "u1" }, { "op", "export" }, { "items", 3 } });
                 push.Add(new Dictionary<string, object> { { "user", "u2" }, { "op", "delete" }, { "items", 1 } });
                 push.Add(new LoginRecord { User = "u3" });
-                WaitForLiveFile(Path.Combine(dir, "AuditInfo", "AuditPush7"), "AuditPush7");
+                // Finish straight away: the records still buffered are written and posted.
                 push.Finish();
 
                 JArray records = PostedRecords(server, "/solr/audit7/update");
@@ -351,6 +353,32 @@ namespace DM2WebLib.Tests
                 Assert.Empty(Directory.GetFiles(auditDir, "AuditPush7_*.txt", SearchOption.AllDirectories));
             }
             Assert.Throws<InvalidOperationException>(() => new PostDataImpl().Add(new Dictionary<string, object>()));
+        }
+
+        [Fact]
+        public void RotatedFile_IsRecordedInTheMetadataBeforeItIsPosted()
+        {
+            string dir = NewFolder();
+            string auditDir = Path.Combine(dir, "AuditInfo", "AuditOrder7");
+            string metaFile = Path.Combine(auditDir, "AuditOrder7_mdata.xml");
+            using (LoopbackHttpServer server = new LoopbackHttpServer())
+            {
+                PostDataImpl push = new PostDataImpl();
+                push.Initialize("AuditOrder7", server.Url + "/solr/order7", dir);
+                push.Add(new Dictionary<string, object> { { "user", "o1" } });
+                WaitForLiveFile(auditDir, "AuditOrder7");
+                Task finish;
+                // While another holder keeps the metadata locked, no node can be written, so nothing is posted.
+                using (new MutexLock(@"Global\" + Regex.Replace(metaFile.ToLower(), @"[/\\.:]", "_")))
+                {
+                    finish = Task.Run(push.Finish);
+                    Assert.False(server.WaitFor("/solr/order7/update", 1000));
+                }
+                finish.Wait();
+                Assert.Equal("o1", (string)PostedRecords(server, "/solr/order7/update")[0]["user"]);
+                // The node was written first, so the successful post removed it.
+                Assert.Empty(XDocument.Load(metaFile).Root.Elements("FileInfo"));
+            }
         }
 
         [Fact]
