@@ -33,7 +33,6 @@ namespace DM2WebLib.DM2Cache
         {
             public object Value;
             public DateTime ExpiresAt;
-            public TimeSpan Sliding;
         }
 
         private static readonly ConcurrentDictionary<string, CacheItem> items = new ConcurrentDictionary<string, CacheItem>();
@@ -44,14 +43,11 @@ namespace DM2WebLib.DM2Cache
             CacheItem item;
             if (!items.TryGetValue(key, out item))
                 return null;
-            DateTime now = DateTime.UtcNow;
-            if (now >= item.ExpiresAt)
+            if (DateTime.UtcNow >= item.ExpiresAt)
             {
                 items.TryRemove(key, out item);
                 return null;
             }
-            if (item.Sliding > TimeSpan.Zero)
-                item.ExpiresAt = now + item.Sliding;
             return item.Value;
         }
 
@@ -62,24 +58,22 @@ namespace DM2WebLib.DM2Cache
 
         public static void Add(string key, object value)
         {
-            Store(key, value, ExpiryFor(DEFAULT_ENTITY, 0), 0);
+            Store(key, value, ExpiryFor(DEFAULT_ENTITY, 0));
         }
 
         public static void Add(string key, object value, CacheEntity entity)
         {
-            Store(key, value, ExpiryFor(entity), 0);
+            Store(key, value, ExpiryFor(entity));
         }
 
         /// <summary>
-        /// A positive absolute expiry wins, then a positive sliding one; with neither the entity's
-        /// expiry applies.
+        /// A positive absolute expiry wins; without one the entity's expiry applies.
+        /// The sliding expiry is taken from the callers but not kept.
         /// </summary>
         public static void AddWithExpiry(string key, object value, CacheEntity entity, int absoluteExpirySeconds = 0, int slidingExpirySeconds = 0)
         {
             if (absoluteExpirySeconds > 0)
-                Store(key, value, absoluteExpirySeconds, 0);
-            else if (slidingExpirySeconds > 0)
-                Store(key, value, slidingExpirySeconds, slidingExpirySeconds);
+                Store(key, value, absoluteExpirySeconds);
             else
                 Add(key, value, entity);
         }
@@ -89,7 +83,7 @@ namespace DM2WebLib.DM2Cache
         /// </summary>
         public static void AddToCustomEntity(string key, object value, string customEntityKey)
         {
-            Store(key, value, ExpiryFor(customEntityKey, 0), 0);
+            Store(key, value, ExpiryFor(customEntityKey, 0));
         }
 
         private static int ExpiryFor(CacheEntity entity)
@@ -102,13 +96,12 @@ namespace DM2WebLib.DM2Cache
             return entityExpiry.GetOrAdd(entityName, name => dmConf.GetExpirationTimeForCacheEntityInSec(name, defaultSeconds));
         }
 
-        private static void Store(string key, object value, int seconds, int slidingSeconds)
+        private static void Store(string key, object value, int seconds)
         {
             items[key] = new CacheItem
             {
                 Value = value,
-                ExpiresAt = DateTime.UtcNow.AddSeconds(seconds),
-                Sliding = TimeSpan.FromSeconds(slidingSeconds)
+                ExpiresAt = DateTime.UtcNow.AddSeconds(seconds)
             };
         }
     }

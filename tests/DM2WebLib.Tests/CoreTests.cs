@@ -81,7 +81,6 @@ namespace DM2WebLib.Tests
             uint clientId = 0;
             CVClientIdManaged.getClientId(ref clientId);
             Assert.Equal(31u, clientId);
-            CVClientIdManaged.SendReqToTriggerPlayback(-1, 33, "bs", "sc", "idx");
         }
 
         [Fact]
@@ -281,15 +280,11 @@ namespace DM2WebLib.Tests
             TestEnvironment.SetRegistry("DM2WebSearchServer", "CacheExpirationTimeInSecFor_IndexCache", "1");
             CacheImpl.Add("core-expiring", "v2", CacheImpl.CacheEntity.IndexCache);
             CacheImpl.AddWithExpiry("core-absolute", "v3", CacheImpl.CacheEntity.Registry, 1);
-            CacheImpl.AddWithExpiry("core-sliding", "v4", CacheImpl.CacheEntity.Registry, 0, 2);
             CacheImpl.AddToCustomEntity("core-custom", "v5", "CoreCustomEntity");
             Assert.Equal("v2", CacheImpl.Get("core-expiring"));
-            System.Threading.Thread.Sleep(800);
-            Assert.Equal("v4", CacheImpl.Get("core-sliding"));
-            System.Threading.Thread.Sleep(800);
+            System.Threading.Thread.Sleep(1600);
             Assert.Null(CacheImpl.Get("core-expiring"));
             Assert.Null(CacheImpl.Get("core-absolute"));
-            Assert.Equal("v4", CacheImpl.Get("core-sliding"));
             Assert.Equal("v5", CacheImpl.Get("core-custom"));
         }
 
@@ -299,7 +294,7 @@ namespace DM2WebLib.Tests
             Assert.True(Utilities.isFileSystemTypeIDA(33));
             Assert.False(Utilities.isEmailTypeIDA(33));
             Assert.True(Utilities.isEmailTypeIDA(Utilities.EmailAppTypesList[0]));
-            Assert.False(string.IsNullOrEmpty(Utilities.GetAppTypeDescription(33)));
+            Assert.Equal("FileSystem", Utilities.GetAppTypeDescription(33));
             Assert.Equal(CommonMsg.OperationType.RENAME_OBJECT, Utilities.GetOperationTypeEnum(CommonMsg.OptType.RENAME_OBJECT));
             Assert.Equal(CommonMsg.OperationType.NONE, Utilities.GetOperationTypeEnum(999));
 

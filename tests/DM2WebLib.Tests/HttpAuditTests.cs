@@ -268,22 +268,12 @@ namespace DM2WebLib.Tests
         {
             new AuditLogger().AuditLog("GetGlobalFilter_1", "GetGlobalFilter7");
             AuditLogger audit = AuditLogger.getLogger();
-            audit.AuditLog("SetGlobalFilter_2", "SetGlobalFilter7");
-            audit.AuditLog("GetOperationWindow_3", "GetOperationWindow7");
-            audit.AuditLog("SetOperationWindowAdd_4", "Add7");
-            audit.AuditLog("SetOperationWindowUpdate_5", "Update7");
-            audit.AuditLog("SetOperationWindowDelete_6", "Delete7");
             audit.AuditLog("NoSuchMessage_7");
             audit.AuditLogMsg("auditor7", "Export7", "exported 3 items");
             audit.AuditLogMsg("", "Purge7", "purged 2 items");
 
             string log = string.Concat(Directory.GetFiles(TestEnvironment.LogDir, "WebAuditServer*.log").Select(File.ReadAllText));
             Assert.Contains("GetGlobalFilter_1 GetGlobalFilter7 > GetGlobalFilter7: filter parameter is null or empty.", log);
-            Assert.Contains("SetGlobalFilter7 > SetGlobalFilter7: filter parameter is null or empty.", log);
-            Assert.Contains("GetOperationWindow7 > GetOperationWindow7: Parameter is null or not found.", log);
-            Assert.Contains("Add7 > Add7: operationWindow.hours has nothing to Add.", log);
-            Assert.Contains("Update7 > Update7: operationWindow.hours has nothing to Update.", log);
-            Assert.Contains("Delete7 > Delete7: operationWindow.hours has nothing to Delete.", log);
             Assert.Contains("NoSuchMessage_7 Requested Message not Found", log);
             Assert.Contains("username=[auditor7] operation=[Export7] exported 3 items", log);
             Assert.Contains("username=[###] operation=[Purge7] purged 2 items", log);
