@@ -3609,7 +3609,7 @@ namespace DM2WebLib.Security
                         }
                         // The mapped group filter is ANDed with the member terms. The mapping must
                         // give a complete parenthesised filter.
-                        groupFilter = "(&" + CustomizeAttribute("FilterGroup") + "(" + groupFilter + "))";
+                        groupFilter = "(&" + CustomizeAttribute("FilterGroup") + groupFilter + ")";
 
                         foreach (SearchResultEntry resultEntry in SearchDynamicLDAP(groupFilter, attrsToReturn, null, OPEN_LDAP).Entries)
                         {
