@@ -409,8 +409,10 @@ namespace DM2WebLib
                     bool hasInvalidChars = false;
                     if (checkInvalidChar)
                     {
-                        Regex containsABadCharacter = new Regex("[" + Regex.Escape(new string(Path.GetInvalidFileNameChars())) + "]");
-                        hasInvalidChars = containsABadCharacter.IsMatch(fullPath);
+                        // Separators and a leading drive volume are part of any full path, so they are not tested.
+                        Regex containsABadCharacter = new Regex("[" + Regex.Escape(new string(Path.GetInvalidFileNameChars()).Replace(Path.DirectorySeparatorChar.ToString(), "").Replace(Path.AltDirectorySeparatorChar.ToString(), "")) + "]");
+                        string pathToCheck = (fullPath.Length > 1 && fullPath[1] == Path.VolumeSeparatorChar) ? fullPath.Substring(2) : fullPath;
+                        hasInvalidChars = containsABadCharacter.IsMatch(pathToCheck);
                     }
 
                     if (hasInvalidChars)

@@ -307,6 +307,8 @@ namespace DM2WebLib.Tests
             Assert.False(CVFile.Exists(copy));
             var info = CVFile.GetFileInfo(leaf);
             Assert.Equal(("leaf.log", ".log", deep), (info.FileName, info.Extension, info.Directory));
+            info = CVFile.GetFileInfo(leaf, true, true);
+            Assert.Equal(("leaf.log", ".log", deep), (info.FileName, info.Extension, info.Directory));
             Assert.Equal(deep, CVFile.GetParentDirectory(leaf));
 
             // Only the empty folders under the root go; a folder holding a file stays.
