@@ -90,11 +90,11 @@ namespace DM2WebLib
         }
 
         /// <summary>
-        /// Appends an entry with a null value through setProp. It does not remove existing entries.
+        /// Sets the first entry with this name to a null value, or appends one when none exists.
         /// </summary>
         public static void clearProp(CVCentralIndexItem item, string propName)
         {
-            setProp(item, propName, (string)null);
+            addProp(item, propName, null, true);
         }
 
         /// <summary>

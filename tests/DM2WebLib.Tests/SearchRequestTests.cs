@@ -382,6 +382,8 @@ namespace DM2WebLib.Tests
             CentralIndexHelper.setProp(ci, "L", new List<string> { "v1", "v2" });
             Assert.Equal(("1", "x", "q"), (CentralIndexHelper.getProp(ci, "A"), CentralIndexHelper.getProp(ci, "B"), CentralIndexHelper.getProp(ci, "C")));
             Assert.Null(CentralIndexHelper.getProp(ci, "D", "dflt"));
+            CentralIndexHelper.clearProp(ci, "B");
+            Assert.Null(CentralIndexHelper.getProp(ci, "B", "dflt"));
             Assert.Equal("dflt", CentralIndexHelper.getProp(ci, "E", "dflt"));
             Assert.Equal("dflt", CentralIndexHelper.getProp((AppMsg.CVCentralIndexItem)null, "A", "dflt"));
             Assert.Equal(new[] { "v1", "v2" }, ci.customProperties.nameValues.Last().values);
