@@ -5,8 +5,8 @@ using System.IO;
 namespace DM2WebLib
 {
     /// <summary>
-    /// Builds a self-extracting executable by zipping srcPath with 7z.exe and appending the archive
-    /// and config to an SFX stub that sits next to srcPath. Temp files go in a PackTemp folder
+    /// Builds a self-extracting executable by zipping srcPath with 7z.exe and appending the config
+    /// and archive to an SFX stub that sits next to srcPath. Temp files go in a PackTemp folder
     /// beside srcPath, and the output is written to srcPath's parent.
     /// </summary>
     public class CvPackingTool
@@ -54,6 +54,7 @@ namespace DM2WebLib
 
         private void Zip()
         {
+            File.Delete(Path.Combine(tempDir, tempZipFileName));
             string arguments = string.Format("a \"{0}\" \"{1}\\*\"", Path.Combine(tempDir, tempZipFileName), srcPath);
             LogUtil.getLogger().DebugLvl("CvPackingTool:Zip ", 5, "Zip command {0} ", arguments);
             Process p = Process.Start(new ProcessStartInfo("7z.exe") { Arguments = arguments });
@@ -62,8 +63,8 @@ namespace DM2WebLib
 
         private void CreateSelfExe()
         {
-            // copy /b joins the binary files in order: stub, then archive, then config.
-            string arguments = string.Format("/C copy /b \"{0}\" + \"{1}\" + \"{2}\" \"{3}\"", Path.Combine(Directory.GetParent(srcPath).FullName, "CvFileCrawler.sfx"), Path.Combine(tempDir, tempZipFileName), Path.Combine(tempDir, configFileName), Path.Combine(outputDir, outputFileName));
+            // copy /b joins the binary files in order: stub, then config, then archive.
+            string arguments = string.Format("/C copy /b \"{0}\" + \"{1}\" + \"{2}\" \"{3}\"", Path.Combine(Directory.GetParent(srcPath).FullName, "CvFileCrawler.sfx"), Path.Combine(tempDir, configFileName), Path.Combine(tempDir, tempZipFileName), Path.Combine(outputDir, outputFileName));
             LogUtil.getLogger().DebugLvl("CvPackingTool:CreateSelfExe ", 5, "CreateSelfExe command {0} ", arguments);
             Process p = Process.Start(new ProcessStartInfo("cmd.exe") { Arguments = arguments });
             p.WaitForExit();
