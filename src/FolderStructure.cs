@@ -60,6 +60,8 @@ namespace DM2WebLib
             }
             if (!string.IsNullOrEmpty(rest))
             {
+                if (string.IsNullOrEmpty(this[current].ParentName))
+                    this[current].ParentName = ParentName + current + separatorString;
                 this[current].AddFolder(rest, count, ParentName + current);
             }
             else

@@ -424,6 +424,8 @@ namespace DM2WebLib.Tests
             fileSystem.AddFolder("home/u", 1, "");
             BrowseData home = fileSystem.GetBrowseData().Single();
             Assert.Equal(("home", "u", 1L), (home.folderName, home.browseData.Single().folderName, home.browseData.Single().itemCount));
+            fileSystem.AddFolder("home/u/docs", 2, "");
+            Assert.Equal("home/u/docs", fileSystem.GetBrowseData().Single().browseData.Single().browseData.Single().fullPath);
         }
     }
 }
