@@ -70,9 +70,8 @@ namespace DM2WebLib
             var serializer = new System.Runtime.Serialization.Json.DataContractJsonSerializer(obj.GetType());//Maintains the precision of double & null Values on serialize & deserialize .C#.
             var stream = new MemoryStream();
             serializer.WriteObject(stream, obj);
-            // Encoding.Default differs between platforms, so the output may not match the bytes
-            // that Deserialize expects.
-            return Encoding.Default.GetString(stream.ToArray());
+            // The serializer writes UTF-8, so the bytes are decoded as UTF-8.
+            return Encoding.UTF8.GetString(stream.ToArray());
         }
 
         public static T Deserialize<T>(string json)
