@@ -23,7 +23,7 @@ namespace DM2WebLib
         /// files[0] rather than at the explicit throw.
         /// </summary>
         public MultiFileReader(List<string> files)
-            : base(files[0], FileMode.Open)
+            : base(files[0], FileMode.Open, FileAccess.Read, FileShare.ReadWrite)
         {
             if (files.Count == 0)
                 throw new Exception("Empty stream list passed");
@@ -51,15 +51,18 @@ namespace DM2WebLib
         }
 
         /// <summary>
-        /// Advances past, and closes, a stream that has been fully read. Throws
-        /// EndOfStreamException after the last stream, which Read and ReadByte turn into a 0
-        /// result.
+        /// Advances past, and closes, streams that have been fully read. Throws
+        /// EndOfStreamException after the last stream, which Read turns into a 0
+        /// result and ReadByte into -1.
         /// </summary>
         private Stream CurrentStream
         {
             get
             {
-                if ((streams[currentStreamIndex].Position) >= streams[currentStreamIndex].Length)
+                if (currentStreamIndex >= streams.Count)
+                    throw new EndOfStreamException("End of stream reached");
+
+                while ((streams[currentStreamIndex].Position) >= streams[currentStreamIndex].Length)
                 {
                     streams[currentStreamIndex].Close();
                     currentStreamIndex++;
@@ -87,11 +90,11 @@ namespace DM2WebLib
         }
 
         /// <summary>
-        /// Returns 0 rather than -1 at the end of all streams.
+        /// Returns -1 at the end of all streams.
         /// </summary>
         public override int ReadByte()
         {
-            int totalRead = 0;
+            int totalRead = -1;
 
             try
             {

@@ -272,6 +272,11 @@ namespace DM2WebLib.Tests
                 }
             }
             Assert.Equal(new[] { "a1", "a2", "c1" }, lines);
+            using (MultiFileReader fileReader = new MultiFileReader(withEmpty))
+            {
+                Assert.Equal("a1\na2\nc1\n", new StreamReader(fileReader).ReadToEnd());
+                Assert.Equal(-1, fileReader.ReadByte());
+            }
         }
 
         // U4: folders and files nested three deep: listing, copying, moving, hashing, cleaning up.
