@@ -102,7 +102,7 @@ namespace DM2WebLib
             return ProcessLine(string.Join(",", jobj.Properties().Select(p => HandleSpecialChars(p.Value.ToString()))));
         }
 
-        private readonly string[] specialChars = new[] {",", "\r\n", "\n"};
+        private readonly string[] specialChars = new[] {",", "\r\n", "\n", "\""};
 
         public override string HandleSpecialChars(string str, bool encloseInDoubleQuotes = true)
         {
@@ -115,7 +115,7 @@ namespace DM2WebLib
                     str = str.Replace("\"", "\"" + "\"");
                 }
 
-                // Quoting is only added when the value holds a comma or line break. With
+                // Quoting is only added when the value holds a comma, line break or double quote. With
                 // encloseInDoubleQuotes false, quotes are still doubled but the value is not
                 // wrapped.
                 if (encloseInDoubleQuotes && specialChars.Any(s => str.Contains(s)))

@@ -205,6 +205,7 @@ namespace DM2WebLib.Tests
             // Commas inside quotes do not split; quotes are doubled but not added when asked not to.
             Assert.Equal(new[] { "\"x, \"\"y\"\"\"", "z", "" }, csvWriter.Split("\"x, \"\"y\"\"\",z,", ','));
             Assert.Equal("x, \"\"y\"\"", writer.HandleSpecialChars("x, \"y\"", false));
+            Assert.Equal("\"say \"\"hi\"\"\"", writer.HandleSpecialChars("say \"hi\""));
         }
 
         // U2: a JSON-lines report holds each object written, in order, one per line, split at MaxLines.
