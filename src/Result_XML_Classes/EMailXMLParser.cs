@@ -11,7 +11,7 @@ namespace DM2WebLib.Result_XML_Classes
         }
 
         /// <summary>
-        /// Reads lower-case names except attachmentName; a missing attribute leaves its property
+        /// Reads attribute names without regard to case; a missing attribute leaves its property
         /// null.
         /// </summary>
         protected override bool GetAttributeValues(ref XmlTextReader xmlr,
@@ -23,37 +23,53 @@ namespace DM2WebLib.Result_XML_Classes
                 return false;
 
             //get the values and set in
-            thisEmail.MailBox = xmlr.GetAttribute("mailbox");
-            thisEmail.Subject = xmlr.GetAttribute("subject");
+            thisEmail.MailBox = GetAttributeIgnoreCase(xmlr, "mailbox");
+            thisEmail.Subject = GetAttributeIgnoreCase(xmlr, "subject");
             // int.Parse throws when recievetime is absent or not a number, so that attribute is
             // effectively required.
-            thisEmail.RecieveTime = Utilities.UnixTimeToDateTime(int.Parse(xmlr.GetAttribute("recievetime")));
-            thisEmail.Links = xmlr.GetAttribute("links");
-            thisEmail.LinkOwners = xmlr.GetAttribute("linkowners");
-            thisEmail.AttachedTo = xmlr.GetAttribute("attachedto");
+            thisEmail.RecieveTime = Utilities.UnixTimeToDateTime(int.Parse(GetAttributeIgnoreCase(xmlr, "recievetime")));
+            thisEmail.Links = GetAttributeIgnoreCase(xmlr, "links");
+            thisEmail.LinkOwners = GetAttributeIgnoreCase(xmlr, "linkowners");
+            thisEmail.AttachedTo = GetAttributeIgnoreCase(xmlr, "attachedto");
 
-            thisEmail.Attachments = xmlr.GetAttribute("attachments");
-            thisEmail.To = xmlr.GetAttribute("to");
-            thisEmail.From = xmlr.GetAttribute("from");
-            thisEmail.CC = xmlr.GetAttribute("cc");
-            thisEmail.BCC = xmlr.GetAttribute("bcc");
+            thisEmail.Attachments = GetAttributeIgnoreCase(xmlr, "attachments");
+            thisEmail.To = GetAttributeIgnoreCase(xmlr, "to");
+            thisEmail.From = GetAttributeIgnoreCase(xmlr, "from");
+            thisEmail.CC = GetAttributeIgnoreCase(xmlr, "cc");
+            thisEmail.BCC = GetAttributeIgnoreCase(xmlr, "bcc");
 
 
-            thisEmail.SMTPTo = xmlr.GetAttribute("smtpto");
-            thisEmail.SMTPFrom = xmlr.GetAttribute("smtpfrom");
-            thisEmail.SMTPCC = xmlr.GetAttribute("smtpcc");
-            thisEmail.SMTPBCC = xmlr.GetAttribute("smtpbcc");
+            thisEmail.SMTPTo = GetAttributeIgnoreCase(xmlr, "smtpto");
+            thisEmail.SMTPFrom = GetAttributeIgnoreCase(xmlr, "smtpfrom");
+            thisEmail.SMTPCC = GetAttributeIgnoreCase(xmlr, "smtpcc");
+            thisEmail.SMTPBCC = GetAttributeIgnoreCase(xmlr, "smtpbcc");
 
-            thisEmail.AttachmentName = xmlr.GetAttribute("attachmentName");
+            thisEmail.AttachmentName = GetAttributeIgnoreCase(xmlr, "attachmentName");
 
-            var flags = xmlr.GetAttribute("messageflags");//in case the information is not present
+            var flags = GetAttributeIgnoreCase(xmlr, "messageflags");//in case the information is not present
             //due to backward compatibility with the older versions
             if (flags != null && flags != "")
             {
-                thisEmail.MessageFlags = int.Parse(xmlr.GetAttribute("messageflags"));
+                thisEmail.MessageFlags = int.Parse(flags);
             }
 
             return true;
+        }
+
+        private static string GetAttributeIgnoreCase(XmlTextReader xmlr, string name)
+        {
+            for (int i = 0; i < xmlr.AttributeCount; i++)
+            {
+                xmlr.MoveToAttribute(i);
+                if (xmlr.Name.Equals(name, StringComparison.OrdinalIgnoreCase))
+                {
+                    var value = xmlr.Value;
+                    xmlr.MoveToElement();
+                    return value;
+                }
+            }
+            xmlr.MoveToElement();
+            return null;
         }
 
         protected override bool GetSubNodes(ref XmlTextReader xmlr, 
