@@ -55,8 +55,8 @@ namespace DM2WebLib.Result_XML_Classes
 					return( _fileName );
 				return( _filePath );
 			}
-			// Splits the path into folder and name. A null or empty value throws here, since the
-			// first character is read before any check.
+			// Splits the path into folder and name. A null value throws here, since it is read
+			// before any check; an empty value leaves folder and name empty.
 			set
 			{
 				int lastOcc=0;
@@ -64,7 +64,7 @@ namespace DM2WebLib.Result_XML_Classes
 				_filePath = value;
 				// Paths starting with '/' split at the last '/': "/a/b/c.txt" gives folder "/a/b"
 				// and name "c.txt".
-				if( _filePath.ToCharArray()[0] == '/' )
+				if( _filePath.Length > 0 && _filePath.ToCharArray()[0] == '/' )
 				{
 					lastOcc=_filePath.LastIndexOf('/');
 					_folderPath = _filePath.Substring( 0, ( lastOcc==-1 ) ? 0 : lastOcc );

@@ -242,6 +242,8 @@ namespace DM2WebLib.Tests
             ResultItem mailItem = items[1];
             Assert.Equal(54, mailItem.AppType);
             Assert.Equal("", mailItem.FilePath);
+            mailItem.FilePath = "";
+            Assert.Equal(("", ""), (mailItem.FolderPath, mailItem.FileName));
             EMail mail = Part<EMail>(Part<AppTypeSpecific>(mailItem));
             Assert.Equal(new[] { "alice", "Q3 plan", "2", "alice", "x", "plan.xlsx", "plan.xlsx", "Carol", "Bob", "Dan", "Eve",
                                  "carol@example.test", "bob@example.test", "dan@example.test", "eve@example.test" },
