@@ -81,7 +81,7 @@ namespace DM2WebLib.Security
                 return (_adAuthenticator.ServerName);
             }
             // Setting the server always replaces the inner authenticator, dropping anything it
-            // held, including the BaseDN. In lite mode the server is set as a property after
+            // held. A stored BaseDN is passed on to the new one. In lite mode the server is set as a property after
             // construction rather than passed to the constructor, so LiteMode must be set before
             // ADServerName for it to take effect.
             set 
@@ -94,6 +94,10 @@ namespace DM2WebLib.Security
                 {
                     _adAuthenticator = ADAuthenticatorFactory.GetADAuthenticatorobject();
                     _adAuthenticator.ServerName = value;
+                }
+                if (!string.IsNullOrEmpty(_baseDN))
+                {
+                    _adAuthenticator.BaseDN = _baseDN;
                 }
             }
         }
@@ -110,7 +114,7 @@ namespace DM2WebLib.Security
             get { return _baseDN; }
             // The value is kept locally even when no authenticator exists yet, but it is only
             // pushed to one that already exists. Setting the server later builds a new
-            // authenticator that does not get this value.
+            // authenticator that is given this value.
             set 
             {
                 _baseDN = value;
