@@ -110,7 +110,7 @@ namespace DM2WebLib.Security
             servicePassword = dmConf.GetDecryptedPassword(servicePwd);
             if (useSecuredLDAP)
             {
-                protocolPrefix = "LDAPS://";
+                protocolPrefix = "LDAP://";
             }
             else
             {
@@ -118,7 +118,7 @@ namespace DM2WebLib.Security
             }
             // The entry is only built here and no bind happens yet. A bad host or credential shows
             // up on the first FindOne or FindAll.
-            directoryEntry = new DirectoryEntry(string.Format("{0}{1}", protocolPrefix, serverName), serviceUsername, servicePassword, AuthenticationTypes.None);
+            directoryEntry = new DirectoryEntry(string.Format("{0}{1}", protocolPrefix, serverName), serviceUsername, servicePassword, useSecuredLDAP ? AuthenticationTypes.SecureSocketsLayer : AuthenticationTypes.None);
         }
 
         void initLogger()
@@ -146,7 +146,7 @@ namespace DM2WebLib.Security
             search.PropertiesToLoad.Add(MEMBER);
             debug.DebugLvl("DominoDirAuthenticator::GetImmediateMembersofGroups", 5, "LDAP Query:[{0}] PropertiesToLoad:[{1}]", search.Filter, MEMBER);
 
-            var results = search.FindAll();
+            using (var results = search.FindAll())
             if ((results != null) && (results.Count > 0))
             {
                 var memberUsersArr = new List<string>();
@@ -329,7 +329,7 @@ namespace DM2WebLib.Security
                         search.PropertiesToLoad.Add(HIERARCHICAL_NAME);
                         search.PropertiesToLoad.Add(CANONICAL_NAME);
                         debug.DebugLvl("DominoDirAuthenticator::GetHNsOfUsersImmediateParentGroups", 5, "LDAP Query:[{0}] PropertiesToLoad:[{1},{2}]", search.Filter, HIERARCHICAL_NAME, CANONICAL_NAME);
-                        var results = search.FindAll();
+                        using (var results = search.FindAll())
                         if ((results != null) && (results.Count > 0))
                         {
                             parentGroupsDict = new Dictionary<string, string[]>();
@@ -458,7 +458,7 @@ namespace DM2WebLib.Security
                     search.Filter = string.Format("(&({0}={1}){2})", OBJECT_CLASS, DOMINO_PERSON, searchfilter);
                     search.PropertiesToLoad.Add(HIERARCHICAL_NAME);
                     debug.DebugLvl("DominoDirAuthenticator::GetUserHNFromCN", 5, "LDAP Query:[{0}] PropertiesToLoad:[{1}]", search.Filter, HIERARCHICAL_NAME);
-                    var results = search.FindAll();
+                    using (var results = search.FindAll())
                     if ((results != null) && (results.Count > 0))
                     {
                         var hierarchicalNameList = new List<string>();
