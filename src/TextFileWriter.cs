@@ -55,9 +55,9 @@ namespace DM2WebLib
                     binWriter = new BinaryWriter(File.Create(fullFilePath), this.enc);
                     if (writeBOM)
                     {
-                        // This is the UTF-16 little-endian byte order mark. It is written whatever
-                        // encoding was chosen, so it only matches the default Encoding.Unicode.
-                        byte[] bom = { 0xFF, 0xFE };
+                        // The byte order mark matches the encoding that ToUnicodeByteArray uses for
+                        // the content, which is UTF-16 little-endian for unrecognised encodings.
+                        byte[] bom = (this.enc == Encoding.UTF8 || this.enc == Encoding.UTF32 || this.enc == Encoding.UTF7 || this.enc == Encoding.ASCII) ? this.enc.GetPreamble() : new byte[] { 0xFF, 0xFE };
                         binWriter.Write(bom);
                     }
                 }
@@ -135,12 +135,12 @@ namespace DM2WebLib
                     binWriter.Write(ToUnicodeByteArray(text, this.enc));
                 }
 
-                // Closing does not set binWriter back to null. A later write therefore uses the
-                // closed writer and fails instead of reopening the file.
+                // Closing sets binWriter back to null, so a later write reopens the file.
                 if (closeFile)
                 {
                     binWriter.Flush();
                     binWriter.Close();
+                    binWriter = null;
                 }
             }
             catch (Exception e)

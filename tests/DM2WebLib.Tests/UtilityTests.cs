@@ -286,9 +286,13 @@ namespace DM2WebLib.Tests
             TextFileWriter text = new TextFileWriter(dir, "notes.txt");
             Assert.True(text.write("first", false, true));
             Assert.True(text.write("second", true, false));
+            Assert.True(text.write("third", true, false));
             byte[] bytes = File.ReadAllBytes(text.DataFilePath);
             Assert.Equal(new byte[] { 0xFF, 0xFE }, bytes.Take(2));
-            Assert.Equal("first\r\nsecond", Encoding.Unicode.GetString(bytes, 2, bytes.Length - 2));
+            Assert.Equal("first\r\nsecondthird", Encoding.Unicode.GetString(bytes, 2, bytes.Length - 2));
+            TextFileWriter utf8 = new TextFileWriter(dir, "notes8.txt", Encoding.UTF8);
+            Assert.True(utf8.write("é", true, false));
+            Assert.Equal(new byte[] { 0xEF, 0xBB, 0xBF, 0xC3, 0xA9 }, File.ReadAllBytes(utf8.DataFilePath));
             text.delete();
             Assert.False(File.Exists(text.DataFilePath));
         }
