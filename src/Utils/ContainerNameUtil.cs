@@ -9,7 +9,7 @@ namespace DM2WebLib.Utils
     /// </summary>
     public class ContainerNameUtil
     {
-        private static Hashtable GlobalGuidToNameMap = new Hashtable();
+        private static Hashtable GlobalGuidToNameMap = Hashtable.Synchronized(new Hashtable());
 
         public static void addItemToMap(string guid, string name)
         {
