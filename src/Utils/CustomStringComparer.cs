@@ -3,8 +3,8 @@ using System.Collections.Generic;
 namespace DM2WebLib.Utils
 {
     /// <summary>
-    /// Equality uses the given StringComparison. GetHashCode uses the default string hash, so it
-    /// only agrees with Equals for ordinal comparisons.
+    /// Equality uses the given StringComparison. GetHashCode uses the hash of the matching
+    /// StringComparer, so it agrees with Equals.
     /// </summary>
     public class CustomStringComparer : IEqualityComparer<string>
     {
@@ -31,10 +31,23 @@ namespace DM2WebLib.Utils
             int hashCode = 0;
             if (obj != null)
             {
-                hashCode = obj.GetHashCode();
+                hashCode = GetMatchingComparer().GetHashCode(obj);
             }
 
             return hashCode;
+        }
+
+        private System.StringComparer GetMatchingComparer()
+        {
+            switch (stringComparison)
+            {
+                case System.StringComparison.CurrentCulture: return System.StringComparer.CurrentCulture;
+                case System.StringComparison.CurrentCultureIgnoreCase: return System.StringComparer.CurrentCultureIgnoreCase;
+                case System.StringComparison.InvariantCulture: return System.StringComparer.InvariantCulture;
+                case System.StringComparison.InvariantCultureIgnoreCase: return System.StringComparer.InvariantCultureIgnoreCase;
+                case System.StringComparison.OrdinalIgnoreCase: return System.StringComparer.OrdinalIgnoreCase;
+                default: return System.StringComparer.Ordinal;
+            }
         }
     }
 }
