@@ -76,13 +76,13 @@ namespace DM2WebLib.Utils
             (LastModified=2007/10/22)) Ha?
              char: (\W) && (\s+):[*?] 
             * */
-            string CommentedRegEx = @"(\W)+[*?]";
+            string CommentedRegEx = @"([^\w\s(])+[*?]";
 
             /* 
              2). Find Invalid Wildcards (where characters are not preceded by a ) or ", or ( or space)
              s*(d*s*s*g*g*r*,docx,xls*s*)
             * */
-            string InvalidWildcards = @"[*?](\W)+";
+            string InvalidWildcards = @"[*?]([^\w\s)""])+";
 
             //3) Beginning of the string sometimes has wildcards before certain special characters.
             string SpcChar_Regex = @"^[*?]";

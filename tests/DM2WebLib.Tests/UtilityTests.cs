@@ -70,11 +70,12 @@ namespace DM2WebLib.Tests
             Assert.ThrowsAny<System.Xml.XmlException>(() => XmlUtil.PrepareXmlDocument("<r>"));
         }
 
-        // U16: wildcards that stand next to punctuation are dropped and parentheses are escaped.
+        // U16: punctuation joined to a wildcard is dropped, separators beside it stay, and parentheses are escaped.
         [Fact]
         public void Fql_IsCleaned()
         {
-            Assert.Equal("report*", FQL.FilterInvalidFQLString("report*)"));
+            Assert.Equal("report*\\)", FQL.FilterInvalidFQLString("report*)"));
+            Assert.Equal("report *draft* final", FQL.FilterInvalidFQLString("report *draft* final"));
             Assert.Equal("csv OR .txt\\)", FQL.FilterInvalidFQLString("*(.csv OR .txt)"));
             Assert.Equal("Environment*", FQL.FilterInvalidFQLString("Environment*"));
             Assert.Equal("\\(LastModified=2007/10/22\\)\\) Ha?", FQL.FilterInvalidFQLString("(LastModified=2007/10/22)) Ha?"));
