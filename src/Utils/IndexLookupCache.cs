@@ -19,6 +19,7 @@ namespace DM2WebLib.Utils
         /// <returns></returns>
         public delegate Dictionary<T1, T2> IndexQueryCallback(string fieldName, IEnumerable<T1> guids);
         private IndexQueryCallback callBack;
+        private static readonly object cacheLock = new object();
 
         /// <summary>
         /// Mandatory constructor. We do not support objects of this type without the callback interface
@@ -50,7 +51,10 @@ namespace DM2WebLib.Utils
             if (valuesMap?.Count > 0)
             {
                 //Reupdate the list of values we need to query. Mostly the list will be empty here
-                queryForValues = inputValues.Except(valuesMap.Keys).ToList();
+                lock (cacheLock)
+                {
+                    queryForValues = inputValues.Except(valuesMap.Keys).ToList();
+                }
             }
 
             //Query index for entries not available in cache
@@ -68,7 +72,10 @@ namespace DM2WebLib.Utils
             }
 
             // Null is possible when the input is empty and the cache has no entry.
-            return valuesMap;
+            lock (cacheLock)
+            {
+                return valuesMap == null ? null : new Dictionary<T1, T2>(valuesMap, valuesMap.Comparer);
+            }
         }
 
         /// <summary>
@@ -94,24 +101,27 @@ namespace DM2WebLib.Utils
         /// <param name="newGuidNameMap"></param>
         protected void AddToCache(string fieldName, Dictionary<T1, T2> newGuidNameMap, string cacheKey)
         {
-            //Query the current values first
-            Dictionary<T1, T2> curValues = CacheImpl.Get(cacheKey, CacheImpl.CacheEntity.IndexCache) as Dictionary<T1, T2>;
-            bool hasCache = true;
+            lock (cacheLock)
+            {
+                //Query the current values first
+                Dictionary<T1, T2> curValues = CacheImpl.Get(cacheKey, CacheImpl.CacheEntity.IndexCache) as Dictionary<T1, T2>;
+                bool hasCache = true;
 
-            if (curValues == null)
-            {
-                hasCache = false;
-                curValues = new Dictionary<T1, T2>();
-            }
-            foreach (KeyValuePair<T1, T2> kvp in newGuidNameMap)
-            {
-                //Save the key
-                curValues[kvp.Key] = kvp.Value;
-            }
+                if (curValues == null)
+                {
+                    hasCache = false;
+                    curValues = new Dictionary<T1, T2>();
+                }
+                foreach (KeyValuePair<T1, T2> kvp in newGuidNameMap)
+                {
+                    //Save the key
+                    curValues[kvp.Key] = kvp.Value;
+                }
 
-            if(!hasCache)
-            {
-                CacheImpl.Add(cacheKey, curValues, CacheImpl.CacheEntity.IndexCache);
+                if(!hasCache)
+                {
+                    CacheImpl.Add(cacheKey, curValues, CacheImpl.CacheEntity.IndexCache);
+                }
             }
         }
     }
