@@ -26,6 +26,20 @@ namespace DM2WebLib.Utils
         private static readonly ReaderWriterLockSlim lockObj = new ReaderWriterLockSlim();
         private static string defaultApplicationName = string.Empty;
 
+        private static bool HasLogger(string appName)
+        {
+            lockObj.EnterReadLock();
+            try { return loggers.ContainsKey(appName); }
+            finally { lockObj.ExitReadLock(); }
+        }
+
+        private static EvDebugDM2Wrapper ReadLogger(string appName)
+        {
+            lockObj.EnterReadLock();
+            try { return loggers[appName]; }
+            finally { lockObj.ExitReadLock(); }
+        }
+
         // Initializing the LogHelper for a unique AppType
         // In Single Binary it is possible to have multiple AppTypes
         public static void Initialize(string appName, string instanceName, bool isDefaultAppName)
@@ -43,10 +57,10 @@ namespace DM2WebLib.Utils
                 appName = dmConf.getApplicationName();
             }
 
-            // Double-checked creation: the first check is made without the lock, and the second,
+            // Double-checked creation: the first check is made under the read lock, and the second,
             // under the write lock, stops two threads from both adding the same name, which would
             // make Dictionary.Add throw.
-            if (!loggers.ContainsKey(appName))
+            if (!HasLogger(appName))
             {
                 using (ReadWriterLockMgr reWrLock = new ReadWriterLockMgr(lockObj))
                 {
@@ -102,13 +116,13 @@ namespace DM2WebLib.Utils
 
             // An unknown name is registered on first use with the configured instance and is never
             // made the default.
-            if (!loggers.ContainsKey(appName))
+            if (!HasLogger(appName))
             {
                 //Not Common Invokation. this would happen in case of GUI Service
                 Initialize(appName, string.Empty, false);
             }
 
-            return loggers[appName];
+            return ReadLogger(appName);
         }
 
         //
