@@ -23,16 +23,19 @@ namespace DM2WebLib.Utils
         {
             get
             {
-                // A tag missing from tagMap but with a known name yields a new Tag holding only
-                // the name, so fullName and id are unset on it.
-                DM2ContentIndexingMsg.Tag tTag = (tagMap.ContainsKey(tagid)) ? tagMap[tagid] : null;
-                if ((tTag == null) && tagIdToNameMap.ContainsKey(tagid))
+                lock (sTagLock)
                 {
-                    // Some tags have no value. recover here.
-                    tTag = new DM2ContentIndexingMsg.Tag();
-                    tTag.name = tagIdToNameMap[tagid];
+                    // A tag missing from tagMap but with a known name yields a new Tag holding only
+                    // the name, so fullName and id are unset on it.
+                    DM2ContentIndexingMsg.Tag tTag = (tagMap.ContainsKey(tagid)) ? tagMap[tagid] : null;
+                    if ((tTag == null) && tagIdToNameMap.ContainsKey(tagid))
+                    {
+                        // Some tags have no value. recover here.
+                        tTag = new DM2ContentIndexingMsg.Tag();
+                        tTag.name = tagIdToNameMap[tagid];
+                    }
+                    return tTag;
                 }
-                return tTag;
             }
             set
             {
@@ -55,9 +58,13 @@ namespace DM2WebLib.Utils
 
         public static List<string> findTags(string matchTagNamePattern)
         {
-            // Reads tagMap without taking sTagLock. A tag whose name is null would throw here.
+            // Reads tagMap under sTagLock. A tag whose name is null would throw here.
             // Empty pattern matches every tag.
-            List<string> ml = tagMap.Values.Where(otag=>otag.name.IndexOf(matchTagNamePattern, System.StringComparison.InvariantCultureIgnoreCase)>-1).Select(otag=>otag.id).ToList();
+            List<string> ml;
+            lock (sTagLock)
+            {
+                ml = tagMap.Values.Where(otag=>otag.name.IndexOf(matchTagNamePattern, System.StringComparison.InvariantCultureIgnoreCase)>-1).Select(otag=>otag.id).ToList();
+            }
             return ml;
         }
 
