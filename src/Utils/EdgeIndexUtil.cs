@@ -98,7 +98,7 @@ namespace DM2WebLib.Utils
 
         /// <summary>
         /// Creates the destination first, then moves subfolders before files, and finally deletes
-        /// the source tree. An exception part-way through leaves the source in place.
+        /// the source folder if it is empty. An exception part-way through leaves the source in place.
         /// </summary>
         private static void MoveWholeFolder(string source, string dest)
         {
@@ -125,8 +125,8 @@ namespace DM2WebLib.Utils
                 }
             }
 
-            // The delete is recursive, so any file that MoveFile kept in place because of a failed
-            // copy is removed here.
+            // CVDirectory.Delete removes only an empty folder, so any file that MoveFile kept in place
+            // because of a failed copy stays in the source.
             CVDirectory.Delete(source, true);
         }
 
