@@ -62,8 +62,7 @@ namespace DM2WebLib
 
         /// <summary>
         /// Reads are forwarded to the current file's reader, moving on to the next file once one is
-        /// exhausted. After the last file an EndOfStreamException is thrown instead of returning
-        /// null.
+        /// exhausted. After the last file it returns null.
         /// </summary>
         public override string ReadLine()
         {
@@ -74,12 +73,12 @@ namespace DM2WebLib
         {
             get
             {
-                while (readers[currentReadIndex].EndOfStream)
+                // The last reader is kept once it is exhausted, so reads after the end return
+                // what a StreamReader returns there: null, -1 or 0.
+                while (readers[currentReadIndex].EndOfStream && currentReadIndex < readers.Count - 1)
                 {
                     readers[currentReadIndex].Close();
                     currentReadIndex++;
-                    if (currentReadIndex >= readers.Count)
-                        throw new EndOfStreamException("End of stream reached");
                 }
 
                 currentStreamReader = readers[currentReadIndex];
@@ -180,7 +179,7 @@ namespace DM2WebLib
             return this.CurrentStreamReader.Peek();
         }
         /// <summary>
-        /// Callers must test this before each ReadLine, because reading past the end throws.
+        /// True once the last file is read to its end.
         /// </summary>
         public bool IsEndOfStream { get
             {

@@ -251,6 +251,9 @@ namespace DM2WebLib.Tests
             using (MultiStreamReader reader = new MultiStreamReader(files))
             {
                 Assert.Equal("a1\na2\nb1\nc1\nc2\n", reader.ReadToEnd());
+                // After the last file, reads end as a StreamReader's do.
+                Assert.Equal(0, reader.Read(new char[8], 0, 8));
+                Assert.Null(reader.ReadLine());
             }
             using (MultiStreamReader reader = new MultiStreamReader(files.Select(f => (Stream)File.OpenRead(f)).ToList()))
             {
