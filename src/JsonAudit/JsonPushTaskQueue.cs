@@ -294,7 +294,7 @@ namespace DM2WebLib.JsonAudit
             _timer = new Timer(new TimerCallback(this.TimerFlushInfo), null, 0, _flushTimeInterval);
 
             // The queue of rotated file paths is bounded at 1000 entries. Adds from rotation wait
-            // up to 5 s; adds from the retry timer block.
+            // up to 5 s; adds from the retry timer stop at a full queue.
             _postdata = new BlockingCollection<string>(_ONE_SECOND);
             _currentId = 0;
 
@@ -785,13 +785,14 @@ namespace DM2WebLib.JsonAudit
             }
         }
 
-        private Task<HttpResponseMessage> DoPostFileStreamAsync(HttpClient httpClient, string url, string filePath, string contentType)
+        private async Task<HttpResponseMessage> DoPostFileStreamAsync(HttpClient httpClient, string url, string filePath, string contentType)
         {
             // The file stream is not disposed here. It is owned by the StreamContent, which
-            // nothing disposes, so the rotated file stays open after the post.
+            // nothing disposes, so the rotated file stays open after the post. A file that cannot
+            // be opened faults the returned task, so PostOrWrite marks it as an error.
             StreamContent content = new StreamContent(new FileStream(filePath, FileMode.Open));
             content.Headers.Add("Content-Type", contentType);
-            return (httpClient ?? new HttpClient()).PostAsync(url, content);
+            return await (httpClient ?? new HttpClient()).PostAsync(url, content);
         }
 
         private HttpResponseMessage DoPostFileStream(HttpClient httpClient, string url, string filePath, string contentType)
@@ -1060,9 +1061,13 @@ namespace DM2WebLib.JsonAudit
                             foreach (XElement element in matchedElements)
                             {
                                 string filepath = element.Attribute(XmlConsts.PATH).Value.ToString();
-                                // Add blocks while the queue holds 1000 paths, and the
-                                // cross-process metadata mutex stays held while it waits.
-                                _postDataCollection.Add(filepath);
+                                // The metadata mutex is held here and the consumers need it to
+                                // finish a post, so a full queue (1000 paths) is not waited on:
+                                // the rest keep their status for the next tick.
+                                if (!_postDataCollection.TryAdd(filepath))
+                                {
+                                    break;
+                                }
                                 element.Attribute(XmlConsts.STATUS).Value = ((int)FileStatus.SubmittedForProcessing).ToString();
                                 element.Attribute(XmlConsts.MODIFIEDTIME).Value = nowTicks.ToString();
                                 elementsModified = true;

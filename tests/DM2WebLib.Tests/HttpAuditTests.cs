@@ -421,6 +421,36 @@ namespace DM2WebLib.Tests
             }
         }
 
+        [Fact]
+        public void QueuedFileThatIsGone_IsMarkedError_AndLaterFilesStillPost()
+        {
+            string dir = NewFolder();
+            string auditDir = Path.Combine(dir, "AuditGone7");
+            JsonPushTaskQueue early = new JsonPushTaskQueue { ModuleName = "AuditGone7", DataDirectory = dir, DeferSolrInitialize = true };
+            early.Initialize();
+            early.EnqueueTask("{\"user\":\"g1\"}");
+            WaitForLiveFile(auditDir, "AuditGone7");
+            early.Dispose();
+            // The metadata still lists the rotated file, which is gone before the retry.
+            File.Delete(Directory.GetFiles(auditDir, "AuditGone7_*.txt").Single());
+
+            using (LoopbackHttpServer server = new LoopbackHttpServer())
+            {
+                JsonPushTaskQueue queue = new JsonPushTaskQueue { ModuleName = "AuditGone7", DataDirectory = dir, DeferSolrInitialize = true };
+                queue.Initialize();
+                queue.SolrUrl = server.Url + "/solr/gone7";
+                // The gone file is marked Error (4); the metadata may be mid-save while it is read.
+                Assert.True(System.Threading.SpinWait.SpinUntil(() =>
+                {
+                    try { return MetaStatus(auditDir, "AuditGone7") == "4"; }
+                    catch (Exception) { return false; }
+                }, 10000));
+                queue.EnqueueTask("{\"user\":\"g2\"}");
+                queue.Dispose();
+                Assert.Equal("g2", (string)PostedRecords(server, "/solr/gone7/update").Single()["user"]);
+            }
+        }
+
         // ---- A12 firewall tunnel ----
 
         [Fact]
