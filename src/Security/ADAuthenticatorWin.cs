@@ -522,6 +522,8 @@ namespace DM2WebLib.Security
                 // Refresh all the members by resetting their values
                 _aDUserGUID = null;
                 _guidCommaDelimitedString = null;
+                _guidMembersCommaDelimitedString = null;
+                _guidGroupUsersCommaDelimitedString = null;
                 _guidArrayList = null;
                 _adUserDisplayName = null;
                 _sidCommaDelimitedString = null;
@@ -958,7 +960,7 @@ namespace DM2WebLib.Security
         /// <summary>
         /// Constructor to use with default AD server
         /// </summary>
-        public ADAuthenticatorWin()
+        public ADAuthenticatorWin() : this(null)
         {
             //enable logging
             this.initLogger();
@@ -2819,6 +2821,11 @@ namespace DM2WebLib.Security
             }
             catch (Exception exInfo)
             {
+                // A failure inside the write lock must not leave it held for the other threads.
+                if (lockObj.IsWriteLockHeld)
+                {
+                    lockObj.ExitWriteLock();
+                }
                 debug.DebugLvl(fid, 1, "Exception while retrieving the simple object information for [{0}], exc: [{1}]", cacheKey, exInfo.Message);
                 debug.DebugLvl(fid, 1, "Stack trace \n {0}", exInfo.StackTrace);
             }
@@ -3352,9 +3359,11 @@ namespace DM2WebLib.Security
         /// Gets all the subgroups of a group recursively
         /// </summary>
         /// <param name="groupDN">DN of the group</param>
+        /// <param name="visitedDNs">DNs already searched, so that nested groups in a cycle are searched once</param>
         /// <returns>the subgroups</returns>
-        private List<DirectoryGroupInfo> GetSubgroups(string groupDN)
+        private List<DirectoryGroupInfo> GetSubgroups(string groupDN, HashSet<string> visitedDNs = null)
         {
+            visitedDNs = visitedDNs ?? new HashSet<string>(StringComparer.OrdinalIgnoreCase) { groupDN };
             string filter = string.Format("(&(objectCategory=Group)(objectClass=Group)(memberOf={0}))", ReplaceSpecialCharacters(groupDN));
             DirectorySearcher search = new DirectorySearcher(_dNCEntry);
             search.Filter = filter;
@@ -3389,9 +3398,9 @@ namespace DM2WebLib.Security
                         }
                         subgroups.Add(groupInfo);
 
-                        // The recursion has no visited set. It ends only if the group nesting has
-                        // no cycle.
-                        List<DirectoryGroupInfo> nestedGroups = GetSubgroups(groupInfo.GroupDN);
+                        // A group already searched is not searched again, so a cycle in the
+                        // group nesting ends.
+                        List<DirectoryGroupInfo> nestedGroups = visitedDNs.Add(groupInfo.GroupDN) ? GetSubgroups(groupInfo.GroupDN, visitedDNs) : null;
                         if (nestedGroups != null && nestedGroups.Count > 0)
                         {
                             subgroups.AddRange(nestedGroups);
@@ -3855,6 +3864,11 @@ namespace DM2WebLib.Security
             }
             catch (Exception exPGDN)
             {
+                // A failure inside the write lock must not leave it held for the other threads.
+                if (lockObj.IsWriteLockHeld)
+                {
+                    lockObj.ExitWriteLock();
+                }
                 debug.DebugLvl(fid, 1, "Exception while retrieving the parent group info for object [{0}], exc: [{1}]", userDN, exPGDN.Message);
             }
         }
@@ -3917,6 +3931,11 @@ namespace DM2WebLib.Security
             }
             catch (Exception e)
             {
+                // A failure inside the write lock must not leave it held for the other threads.
+                if (lockObj.IsWriteLockHeld)
+                {
+                    lockObj.ExitWriteLock();
+                }
                 debug.DebugLvl(fid, 1, "Exception while retrieving the primary group DN for SID [{0}], exc: [{1}]", strPrimaryGroupSID, e.Message);
             }
         }
@@ -4540,7 +4559,9 @@ namespace DM2WebLib.Security
 
             } // close group operation
 
-
+            // The searcher's root is the shared bound entry, so the path re-rooted for referral
+            // chasing is set back for the searches that follow.
+            search.SearchRoot.Path = basePath;
         }
 
         /// <summary>
@@ -4748,6 +4769,11 @@ namespace DM2WebLib.Security
             }
             catch (Exception exPGDN)
             {
+                // A failure inside the write lock must not leave it held for the other threads.
+                if (lockObj.IsWriteLockHeld)
+                {
+                    lockObj.ExitWriteLock();
+                }
                 debug.DebugLvl(fid, 1, "Exception while retrieving the parent group info for object [{0}], exc: [{1}]", groupDN, exPGDN.Message);
             }
 
@@ -5016,8 +5042,12 @@ namespace DM2WebLib.Security
             {
                 GetObjectADInfo(dsearch, alias, ref objectInfo);
             }
-            // JumpCloud has no displayName in the fetched set, so its common name is shown. The
-            // indexer throws if the object was not found.
+            if (objectInfo == null || objectInfo.Count == 0)
+            {
+                debug.DebugLvl(fid, 2, "No directory object for alias [{0}]", alias);
+                return "";
+            }
+            // JumpCloud has no displayName in the fetched set, so its common name is shown.
             userDisplayName = objectInfo[_serviceType== JUMPCLOUD ? CN : DISPLAYNAME];
             smtpAddress = objectInfo[SMTPMAILADDRESS];
             // The user principal name replaces an empty mail address only when the configuration

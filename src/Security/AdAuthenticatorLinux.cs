@@ -258,6 +258,8 @@ namespace DM2WebLib.Security
                 _searchUserName = value;
                 _aDUserGUID = null;
                 _guidCommaDelimitedString = null;
+                _guidMembersCommaDelimitedString = null;
+                _guidGroupUsersCommaDelimitedString = null;
                 _guidArrayList = null;
                 _adUserDisplayName = null;
                 _sidCommaDelimitedString = null;
@@ -593,7 +595,11 @@ namespace DM2WebLib.Security
                 _attributeNameMap = value;
             }
         }
-        public AdAuthenticatorLinux()
+        /// <summary>
+        /// Builds the lookup tables as the server-name constructor does; the server name is set
+        /// afterwards.
+        /// </summary>
+        public AdAuthenticatorLinux() : this(null)
         {
             initLogger();
         }
@@ -1804,6 +1810,11 @@ namespace DM2WebLib.Security
             }
             catch (System.Exception exc)
             {
+                // A failure inside the write lock must not leave it held for the other threads.
+                if (lockObj.IsWriteLockHeld)
+                {
+                    lockObj.ExitWriteLock();
+                }
                 debug.DebugLvl(functionName, 1, "Exception while retrieving the simple object information for [{0}], exc: [{1}]", key, exc.Message);
                 debug.DebugLvl(functionName, 1, "Stack trace \n {0}", exc.StackTrace);
             }
@@ -2032,6 +2043,11 @@ namespace DM2WebLib.Security
             }
             catch (System.Exception exc)
             {
+                // A failure inside the write lock must not leave it held for the other threads.
+                if (lockObj.IsWriteLockHeld)
+                {
+                    lockObj.ExitWriteLock();
+                }
                 debug.DebugLvl(functionName, 1, "Exception while retrieving the simple object information for [{0}], exc: [{1}]", key, exc.Message);
                 debug.DebugLvl(functionName, 1, "Stack trace \n {0}", exc.StackTrace);
             }
@@ -2593,8 +2609,10 @@ namespace DM2WebLib.Security
 
         }
 
-        private List<DirectoryGroupInfo> GetSubgroups(string groupDN)
+        private List<DirectoryGroupInfo> GetSubgroups(string groupDN, HashSet<string> visitedDNs = null)
         {
+            // DNs already searched, so that nested groups in a cycle are searched once.
+            visitedDNs = visitedDNs ?? new HashSet<string>(StringComparer.OrdinalIgnoreCase) { groupDN };
             string objectFilter = string.Format("(&(objectCategory=Group)(objectClass=Group)(memberOf={0}))", ReplaceSpecialCharacters(groupDN));
             string functionName = "GetSubgroups";
 
@@ -2639,7 +2657,7 @@ namespace DM2WebLib.Security
                 }
                 resultList.Add(directoryGroup);
 
-                List<DirectoryGroupInfo> subSubList = GetSubgroups(directoryGroup.GroupDN);
+                List<DirectoryGroupInfo> subSubList = visitedDNs.Add(directoryGroup.GroupDN) ? GetSubgroups(directoryGroup.GroupDN, visitedDNs) : null;
                 if(subSubList != null && subSubList.Count > 0)
                     resultList.AddRange(subSubList);
             }
@@ -3163,6 +3181,11 @@ namespace DM2WebLib.Security
             }
             catch (System.Exception preExc)
             {
+                // A failure inside the write lock must not leave it held for the other threads.
+                if (lockObj.IsWriteLockHeld)
+                {
+                    lockObj.ExitWriteLock();
+                }
                 debug.DebugLvl(functionName, 1, "Exception while retrieving the parent group info for object [{0}], exc: [{1}] , stack trace[{2}]", userDN, preExc.Message,preExc.StackTrace);
             }
         }
@@ -3210,6 +3233,11 @@ namespace DM2WebLib.Security
             }
             catch (System.Exception preExc)
             {
+                // A failure inside the write lock must not leave it held for the other threads.
+                if (lockObj.IsWriteLockHeld)
+                {
+                    lockObj.ExitWriteLock();
+                }
                 debug.DebugLvl(functionName, 1, "Exception while retrieving the primary group DN for SID [{0}], exc: [{1}]",
                     strPrimaryGroupSID, preExc.Message);
             }
@@ -3928,6 +3956,11 @@ namespace DM2WebLib.Security
             }
             catch (System.Exception preExc)
             {
+                // A failure inside the write lock must not leave it held for the other threads.
+                if (lockObj.IsWriteLockHeld)
+                {
+                    lockObj.ExitWriteLock();
+                }
                 debug.DebugLvl(functionName, 1, "Exception while retrieving the parent group info for object [{0}], exc: [{1}]", groupDN, preExc.Message);
             }
         }
@@ -4163,6 +4196,11 @@ namespace DM2WebLib.Security
             }
             Dictionary<string, string> objectInfo = new Dictionary<string, string>();
             GetObjectADInfoWrapper(alias, ref objectInfo);
+            if (objectInfo == null || objectInfo.Count == 0)
+            {
+                debug.DebugLvl(functionName, 2, "No directory object for alias [{0}]", alias);
+                return "";
+            }
             string displayName = objectInfo[_serviceType == JUMPCLOUD ? CN : DISPLAYNAME];
 
             smtpAddress = objectInfo[SMTPMAILADDRESS];

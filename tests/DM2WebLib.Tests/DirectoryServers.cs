@@ -109,7 +109,7 @@ namespace DM2WebLib.Tests
     /// provisioned in a temp folder with its own smb.conf; simple binds are allowed. NetBIOS domain
     /// LOCALHOST, so the domain name also reaches the server for the logins that connect to it.
     /// alice is in Team A, which is in Department; bob is in NULL Readers; both in Domain Users,
-    /// which is in All Staff.
+    /// which is in All Staff. carl is in Ring A; Ring A and Ring B hold each other.
     /// </summary>
     public class SambaDirectory : ServerFixture
     {
@@ -139,8 +139,13 @@ namespace DM2WebLib.Tests
                 + Group("Team A", "CN=Alice Archer," + Users)
                 + Group("Department", "CN=Team A," + Users)
                 + Group("NULL Readers", "CN=Bob Baker," + Users)
-                + Group("All Staff", "CN=Domain Users," + Users));
+                + Group("All Staff", "CN=Domain Users," + Users)
+                + User("Carl Cole", "carl", "C4rl!Passw0rd", "")
+                + Group("Ring A", "CN=Carl Cole," + Users)
+                + Group("Ring B", "CN=Ring A," + Users));
             Run("ldbadd", "-H", samDb, ldif);
+            File.WriteAllText(ldif, "dn: CN=Ring A," + Users + "\nchangetype: modify\nadd: member\nmember: CN=Ring B," + Users + "\n");
+            Run("ldbmodify", "-H", samDb, ldif);
             Start(389, "samba", "-i", "-M", "single", "-s", conf);
         }
 

@@ -56,6 +56,16 @@ namespace DM2WebLib.Tests
                 Assert.Equal("alice@example.test", auth.SMTPAddress);
                 // Every SMTP proxy address, primary and secondary.
                 Assert.Equal("SMTP:alice@example.test;smtp:alice.archer@second.test;", auth.SMTPHistory);
+                // A user the directory does not hold has no display name.
+                auth.SearchUserName = "nobody";
+                Assert.Equal("", auth.UserDisplayName);
+            }
+            // Lite mode builds its checker without the server name and sets it afterwards.
+            using (Authenticator lite = new Authenticator { LiteMode = true, ADServerName = SambaDirectory.Host })
+            {
+                Assert.True(lite.AuthenticateAgainstAD("alice", SambaDirectory.AlicePassword, SambaDirectory.Domain, false));
+                lite.SearchUserName = "alice";
+                Assert.Equal("Alice Archer", lite.UserDisplayName);
             }
         }
 
@@ -95,6 +105,11 @@ namespace DM2WebLib.Tests
                 auth.SearchUserName = "bob";
                 Assert.Equal(bobsGroups, auth.DirectoryUserGroups.Select(g => g.objectName).OrderBy(g => g));
                 Assert.Equal(bobsGroups, auth.DirectoryUserGroupNames.OrderBy(g => g));
+
+                // The user and member GUIDs are looked up again for the next user.
+                Assert.StartsWith(samba.Read("bob")["objectGUID"], auth.ADGroupMembersGUIDs);
+                auth.SearchUserName = "alice";
+                Assert.StartsWith(samba.Read("alice")["objectGUID"], auth.ADGroupMembersGUIDs);
             }
         }
 
@@ -117,6 +132,8 @@ namespace DM2WebLib.Tests
                 // Members of nested groups count; a name holding "NUL" is found too.
                 Assert.Equal(new[] { "alice" }, auth.GetGroupUsers("Department").Select(u => u.UserName));
                 Assert.Equal(new[] { "bob" }, auth.GetGroupUsers("NULL Readers").Select(u => u.UserName));
+                // Two groups that hold each other are each searched once.
+                Assert.Equal(new[] { "carl" }, auth.GetGroupUsers("Ring B").Select(u => u.UserName));
                 Assert.Equal("CN=Team A,CN=Users,DC=localhost,DC=test", auth.GetGroup("Team A").GroupDN);
 
                 // Without a filter, servers and service accounts by their own defaults.
