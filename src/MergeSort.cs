@@ -654,7 +654,8 @@ namespace DM2WebLib
 
                     if (currentParallelMerges < MaxParallelMerges)
                     {
-                        mergeTasks = DoMerge();
+                        // Every round's merges are kept, so the end waits for all of them.
+                        mergeTasks.AddRange(DoMerge() ?? new List<Task>());
                     }
                     else
                     {

@@ -210,11 +210,8 @@ namespace DM2WebLib
 
 		public static bool isArchivedMailType( int appId )
 		{
-            // The maps are rebuilt on every call before lookup; because each map is replaced with
-            // a new Dictionary, a duplicate appTypeValue in any AppTypes list would make Add throw
-            // here, not just in the static constructor.
-            InitializeAppTypeMaps();
-
+            // The maps are read as the static constructor built them; rebuilding them here would
+            // let a lookup on another thread see a map that is replaced and not yet refilled.
 			string outVal = null;
             if (exchangeArchivedMails.TryGetValue(appId, out outVal))
 			{
@@ -236,10 +233,6 @@ namespace DM2WebLib
 
         public static bool isArchiveExMailType(int appId)
         {
-            // Same per-call rebuild as isArchivedMailType, so a caller on another thread may
-            // briefly see a freshly assigned, partially filled map.
-            InitializeAppTypeMaps();
-
             string outVal = null;
             if (exchangeArchivedMails.TryGetValue(appId, out outVal))
             {

@@ -190,12 +190,14 @@ namespace DM2WebLib.NFSObjectStore
 
         /// <summary>
         /// Releases the file handle before its store, since the store must still be open when the
-        /// file is closed.
+        /// file is closed. Only the first call releases them, so a Close inside a using block
+        /// does not close them twice.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
+            bool wasOpen = _canRead;
             _canRead = false;
-            if (IntPtr.Zero != container)
+            if (IntPtr.Zero != container && wasOpen)
             {
                 logger.DebugLvl(nameof(CVNFSFileStream) + ":" + nameof(Dispose), 4, "Disposing stream for:{0}", fileName);
                 if (IntPtr.Zero != fileHandle)

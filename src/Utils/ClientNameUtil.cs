@@ -56,13 +56,20 @@ namespace DM2WebLib.Utils
 
         public static string getClientName(uint value)
         {
-            List<KeyValuePair<string, uint>> entries = clientMap.FindByValue(value);
+            List<KeyValuePair<string, uint>> entries;
+            lock (sLock)
+            {
+                entries = clientMap.FindByValue(value);
+            }
             if (entries == null || entries.Count == 0)
             {
                 // The callback may add the missing entry, so the lookup is repeated once. Any
-                // exception from the callback is swallowed.
+                // exception from the callback is swallowed. The callback runs outside the lock.
                 OnEntryNotFound(value);
-                entries = clientMap.FindByValue(value);
+                lock (sLock)
+                {
+                    entries = clientMap.FindByValue(value);
+                }
             }
 
             if (entries != null && entries.Count > 0)
@@ -79,20 +86,27 @@ namespace DM2WebLib.Utils
             // Throws on a null guid.
             string uGuid = guid.ToUpper();
             string lGuid = guid.ToLower();
-            if (clientNameGuidMap.ContainsKey(uGuid))
+            lock (sLock)
             {
-                cname = clientNameGuidMap[uGuid];
-            }
-            else if (clientNameGuidMap.ContainsKey(lGuid))
-            {
-                cname = clientNameGuidMap[lGuid];
+                if (clientNameGuidMap.ContainsKey(uGuid))
+                {
+                    cname = clientNameGuidMap[uGuid];
+                }
+                else if (clientNameGuidMap.ContainsKey(lGuid))
+                {
+                    cname = clientNameGuidMap[lGuid];
+                }
             }
             return cname;
         }
 
         public static uint getClientId(string name)
         {
-            List<KeyValuePair<string, uint>> entries = clientMap.FindByKey(name);
+            List<KeyValuePair<string, uint>> entries;
+            lock (sLock)
+            {
+                entries = clientMap.FindByKey(name);
+            }
             if (entries != null && entries.Count > 0)
             {
                 return entries[0].Value;
